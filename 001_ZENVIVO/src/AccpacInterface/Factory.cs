@@ -1,0 +1,37 @@
+using Helpers;
+using Newtonsoft.Json;
+using ZENVIVO.Accpac;
+using System.Diagnostics;
+
+namespace AccpacInterface
+{
+  internal class Factory
+  {
+    public static string ConnectionJson { get; set; }
+
+    public static string SelectionJson { get; set; }
+
+    private static AccpacConnection _accpac;
+
+    /// <summary>
+    /// Returns one cached connection for the whole process; later calls ignore any change to
+    /// ConnectionJson. Not guarded against two threads opening sessions at once.
+    /// </summary>
+    public static AccpacConnection GetAccpacConnection()
+    {
+      if (_accpac != null)
+      {
+        return _accpac;
+      }
+
+      // Create a NEW session and login to the accpac database AND COMPANY
+      General.ProvideFeedback("Connecting to Sage 300...", false, TraceEventType.Information);
+      // A null ConnectionJson makes this throw; a JSON "null" gives a null object and the next
+      // call fails.
+      AccpacLoginInformation LoginInformation = JsonConvert.DeserializeObject<AccpacLoginInformation>(ConnectionJson);
+      _accpac = new AccpacConnection();
+      _accpac.OpenSessionWithLogin(LoginInformation.User, LoginInformation.Password, LoginInformation.Company, LoginInformation.SessionDate);
+      return _accpac;
+    }
+  }
+}
