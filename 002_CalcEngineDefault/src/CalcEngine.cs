@@ -19,8 +19,8 @@ namespace CalcEngineDefault
             // same time would overwrite each other's setup.
             CalcUtilities.SetupData = setupData;
 
-            var details = (setupData.Options.CommissionPaidOn == CommissionPaidOnEnum.Job_Invoice
-                || setupData.Options.CommissionPaidOn == CommissionPaidOnEnum.Order_Invoice)
+            var details = (setupData.Options.CommissionPaidOn == CommissionPaidOnEnum.InvoiceDueDate
+                || setupData.Options.CommissionPaidOn == CommissionPaidOnEnum.InvoiceDate)
                 ? GetDetailsByInvoices(setupData, erpData)
                 : GetDetailsByPayment(setupData, erpData);
 
@@ -57,7 +57,7 @@ namespace CalcEngineDefault
         }
 
         /// <summary>
-        /// i.e. CommissionPaidOnEnum.Job_Invoice and CommissionPaidOnEnum.Order_Invoice
+        /// i.e. CommissionPaidOnEnum.InvoiceDueDate and CommissionPaidOnEnum.InvoiceDate
         /// </summary>
         private List<CalculationDetail> GetDetailsByInvoices(SetupData setupData, ErpData erpData)
         {
@@ -69,7 +69,7 @@ namespace CalcEngineDefault
                 var smartRuleMatching = setupData.SmartRules.Evaluate(
                     setupData.SmartFieldsSelections.GetSelectedFields(),
                     invoice.SmartFieldValues,
-                    setupData.Options.RulesMatchingMethod == RulesMatchingMethodEnum.FirstMatch);
+                    setupData.Options.RulesMatchingMethod == RulesMatchingMethodEnum.StopAfterFirstMatch);
 
                 var salesSplit = CalcUtilities.GetSalesSplit(invoice);
                 string? salesSplitRuleCode = null;
@@ -85,7 +85,7 @@ namespace CalcEngineDefault
                 }
 
                 // Commission base amount for the whole invoice
-                var commissionAmount = setupData.Options.CommissionBase == CommissionBaseEnum.Sales
+                var commissionAmount = setupData.Options.CommissionBase == CommissionBaseEnum.SalesAmount
                     ? invoice.SalesAmountWithoutTaxes
                     : invoice.ProfitAmount;
 
@@ -140,7 +140,7 @@ namespace CalcEngineDefault
                     // With SplitPercentage, brackets are priced per split. Otherwise a single
                     // placeholder bracket with zero rate is emitted, and pricing happens later in
                     // CalculateTotals.
-                    if (setupData.Options.RateApplyTo == RateApplyToEnum.SplitPercentage)
+                    if (setupData.Options.RateApplyTo == RateApplyToEnum.IndividualTransactions)
                         commissionBrackets = CalcUtilities.GetCommissionBrackets(rateTableSelector, rateTable);
                     else
                         commissionBrackets = //single line commision bracket if rate is on invoices
@@ -153,7 +153,7 @@ namespace CalcEngineDefault
 
                     // For Order_Invoice, one synthetic schedule covers the full gross amount on
                     // the invoice date, which gives a 100% date split.
-                    var paymentSchedules = setupData.Options.CommissionPaidOn == CommissionPaidOnEnum.Job_Invoice
+                    var paymentSchedules = setupData.Options.CommissionPaidOn == CommissionPaidOnEnum.InvoiceDueDate
                         ? invoice.PaymentSchedules
                         : new List<PaymentSchedule> { new PaymentSchedule
                         {
@@ -194,7 +194,7 @@ namespace CalcEngineDefault
                                 SalesSplitCostAmount = salesSplitCostAmount,
                                 SalesSplitCommissionBase = salesSplitCommissionAmount,
                                 SalesPersonRateTableRangeSelector = rateTableSelector,
-                                DateSplitBy = setupData.Options.CommissionPaidOn == CommissionPaidOnEnum.Job_Invoice ? "Invoice Due Date" : "Invoice Date",
+                                DateSplitBy = setupData.Options.CommissionPaidOn == CommissionPaidOnEnum.InvoiceDueDate ? "Invoice Due Date" : "Invoice Date",
                                 DateSplitId = dateSplitId,
                                 DateSplitDate = paymentSchedule.DueDate,
                                 DateSplitDocumentNo = invoice.InvoiceNo,
@@ -214,13 +214,12 @@ namespace CalcEngineDefault
                             // The bracket id counts from 1 within each split and schedule. It is
                             // not unique across the whole result.
                             detail.CommissionBracketId = bracketId;
-                            if (setupData.Options.RateApplyTo == RateApplyToEnum.SplitPercentage)
+                            if (setupData.Options.RateApplyTo == RateApplyToEnum.IndividualTransactions)
                             {
-                                // Ratio of this schedule's share of the split commission base. It
-                                // divides by SalesSplitCommissionBase, so a split whose base is
-                                // zero (for example zero profit under the profit base) throws
-                                // DivideByZeroException even though the sales amount was non-zero.
-                                var dateSplitPercentage = detail.DateSplitCommissionBase / detail.SalesSplitCommissionBase;
+                                // Ratio of this schedule's share of the invoice, so a split whose
+                                // commission base is zero (for example zero profit under the
+                                // profit base) still gets a ratio.
+                                var dateSplitPercentage = paymentSchedule.DueAmount / invoice.SalesAmountWithTaxes;
                                 detail.CommissionBracketFrom = commissionBracket.From;
                                 detail.CommissionBracketUpTo = commissionBracket.UpTo;
                                 detail.CommissionBaseInBracket = commissionBracket.CommissionBaseInBracket;
@@ -252,7 +251,7 @@ namespace CalcEngineDefault
         }
 
         /// <summary>
-        /// i.e. CommissionPaidOnEnum.First_Payment or CommissionPaidOnEnum.Payment
+        /// i.e. CommissionPaidOnEnum.PaymentApplyDate or CommissionPaidOnEnum.PaymentDate
         /// </summary>
         private List<CalculationDetail> GetDetailsByPayment(SetupData setupData, ErpData erpData)
         {
@@ -273,7 +272,7 @@ namespace CalcEngineDefault
                     if (invoice.SalesAmountWithTaxes == 0 || invoice.SalesAmountWithoutTaxes == 0) continue;
 
                     // Commission base amount for the whole invoice
-                    var commissionAmount = setupData.Options.CommissionBase == CommissionBaseEnum.Sales
+                    var commissionAmount = setupData.Options.CommissionBase == CommissionBaseEnum.SalesAmount
                         ? invoice.SalesAmountWithoutTaxes
                         : invoice.ProfitAmount;
 
@@ -281,7 +280,7 @@ namespace CalcEngineDefault
                     var smartRuleMatching = setupData.SmartRules.Evaluate(
                         setupData.SmartFieldsSelections.GetSelectedFields(),
                         invoice.SmartFieldValues,
-                        setupData.Options.RulesMatchingMethod == RulesMatchingMethodEnum.FirstMatch);
+                        setupData.Options.RulesMatchingMethod == RulesMatchingMethodEnum.StopAfterFirstMatch);
 
                     var salesSplit = CalcUtilities.GetSalesSplit(invoice);
                     string? salesSplitRuleCode = null;
@@ -332,7 +331,7 @@ namespace CalcEngineDefault
                         }
 
                         List<CommissionBracket> commissionBrackets;
-                        if (setupData.Options.RateApplyTo == RateApplyToEnum.SplitPercentage)
+                        if (setupData.Options.RateApplyTo == RateApplyToEnum.IndividualTransactions)
                             commissionBrackets = CalcUtilities.GetCommissionBrackets(rateTableSelector, rateTable);
                         else
                             commissionBrackets = //single line commision bracket if rate is on invoices
@@ -375,9 +374,9 @@ namespace CalcEngineDefault
                                 SalesSplitCostAmount = salesSplitCostAmount,
                                 SalesSplitCommissionBase = salesSplitCommissionAmount,
                                 SalesPersonRateTableRangeSelector = rateTableSelector,
-                                DateSplitBy = setupData.Options.CommissionPaidOn == CommissionPaidOnEnum.Payment ? "Payment Date" : "Payment Apply Date",
+                                DateSplitBy = setupData.Options.CommissionPaidOn == CommissionPaidOnEnum.PaymentDate ? "Payment Date" : "Payment Apply Date",
                                 DateSplitId = 0,
-                                DateSplitDate = setupData.Options.CommissionPaidOn == CommissionPaidOnEnum.Payment ? payment.PaymentDate : apply.AppliedDate,
+                                DateSplitDate = setupData.Options.CommissionPaidOn == CommissionPaidOnEnum.PaymentDate ? payment.PaymentDate : apply.AppliedDate,
                                 DateSplitDocumentNo = payment.DocumentNo,
                                 DateSplitAmount = apply.AmountApplied,
                                 DateSplitPercentage = Math.Round(dateSplitRatio * 100m, 6),
@@ -390,7 +389,7 @@ namespace CalcEngineDefault
                             CopySmartFieldValuesFromInvoice(detail, invoice);
 
                             detail.CommissionBracketId = bracketId;
-                            if (setupData.Options.RateApplyTo == RateApplyToEnum.SplitPercentage)
+                            if (setupData.Options.RateApplyTo == RateApplyToEnum.IndividualTransactions)
                             {
                                 detail.CommissionBracketFrom = commissionBracket.From;
                                 detail.CommissionBracketUpTo = commissionBracket.UpTo;
@@ -466,7 +465,7 @@ namespace CalcEngineDefault
                 if (salesPerson == null) throw new Exception("Cannot find sales person with ID '" + salesPersonId + "'.");
 
                 var personDetails = details.Where(d => d.SalesPersonExternalId == salesPersonId).ToList();
-                if (setupData.Options.RateApplyTo == RateApplyToEnum.SplitPercentage)
+                if (setupData.Options.RateApplyTo == RateApplyToEnum.IndividualTransactions)
                 {
                     var total = new CalculationTotal
                     {
@@ -488,9 +487,9 @@ namespace CalcEngineDefault
                     var thesalesAmount = Math.Round(personDetails.Sum(d => (d.SalesSplitSalesAmount * d.DateSplitPercentage / 100 ?? 0)), 6);
                     var thecostAmount = Math.Round(personDetails.Sum(d => (d.SalesSplitCostAmount * d.DateSplitPercentage / 100 ?? 0)), 6);
                     var thegrossProfitAmount = thesalesAmount - thecostAmount;
-                    // Divides by the summed sales, so it throws when the weighted total is zero,
-                    // for instance when every apply is zero.
-                    var thegrossProfitPercentage = Math.Round(thegrossProfitAmount / thesalesAmount * 100, 6);
+                    // Zero when the weighted sales total zero, for instance when every apply is
+                    // zero, as Invoice.ProfitPercentage does.
+                    var thegrossProfitPercentage = thesalesAmount == 0 ? 0 : Math.Round(thegrossProfitAmount / thesalesAmount * 100, 6);
                     // The brackets are picked from the person's cumulative amounts, not per
                     // invoice, because per-invoice selection could let the combined amounts run
                     // past a bracket's upper limit.

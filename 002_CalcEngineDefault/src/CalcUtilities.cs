@@ -19,7 +19,7 @@ internal static class CalcUtilities
         // sign-restored at the end.
         var selector = Math.Abs(rateTableRangeSelector);
 
-        if (Options.RateTableRangeType == RateTableRangeTypeEnum.DependsOnRatesFrom) {
+        if (Options.RateTableRangeType == RateTableRangeTypeEnum.Cumulative) {
             var applicableRange = rateTable.Details.FirstOrDefault(d => d.From <= selector && d.UpTo >= selector);
 
             if (applicableRange != null) {
@@ -74,24 +74,24 @@ internal static class CalcUtilities
     }
 
     public static decimal GetRateTableSelector(decimal salesAmountWithoutTaxes, decimal profitAmount, decimal profitPercentage) =>
-        SetupData.Options.RateTableRangeBase == RateTableRangeBaseEnum.SalesAmountWithoutTaxes ? salesAmountWithoutTaxes :
+        SetupData.Options.RateTableRangeBase == RateTableRangeBaseEnum.SalesAmount ? salesAmountWithoutTaxes :
         SetupData.Options.RateTableRangeBase == RateTableRangeBaseEnum.ProfitAmount ? profitAmount : profitPercentage;
 
     public static decimal GetCommissionBase(decimal salesAmountWithTaxes, decimal salesAmountWithoutTaxes, decimal profitAmount, decimal dueAmountOrPaymentAmount)
     {
-        if (Options.CommissionPaidOn == CommissionPaidOnEnum.Invoice)
+        if (Options.CommissionPaidOn == CommissionPaidOnEnum.InvoiceDate)
         {
-            return Options.CommissionBase == CommissionBaseEnum.SalesAmountWithoutTaxes ? salesAmountWithoutTaxes : profitAmount;
+            return Options.CommissionBase == CommissionBaseEnum.SalesAmount ? salesAmountWithoutTaxes : profitAmount;
         }
-        else if (Options.CommissionPaidOn == CommissionPaidOnEnum.Due ||
-            Options.CommissionPaidOn == CommissionPaidOnEnum.Payment ||
-            Options.CommissionPaidOn == CommissionPaidOnEnum.Received)
+        else if (Options.CommissionPaidOn == CommissionPaidOnEnum.InvoiceDueDate ||
+            Options.CommissionPaidOn == CommissionPaidOnEnum.PaymentDate ||
+            Options.CommissionPaidOn == CommissionPaidOnEnum.PaymentApplyDate)
         {
             // This scales a paid gross amount to net. Net 100 and gross 120 give 0.8333, so a 60
             // payment gives a 50 base; zero gross sales divides by zero.
             var taxRatio = salesAmountWithoutTaxes / salesAmountWithTaxes;
 
-            return Options.CommissionBase == CommissionBaseEnum.SalesAmountWithoutTaxes ?
+            return Options.CommissionBase == CommissionBaseEnum.SalesAmount ?
                 dueAmountOrPaymentAmount * taxRatio : profitAmount * dueAmountOrPaymentAmount / salesAmountWithTaxes;
         }
         else
@@ -104,7 +104,7 @@ internal static class CalcUtilities
     {
         var result = new List<ISalesSplit>();
 
-        if (Options.SalesSplitPriority == SalesSplitPriorityEnum.InvoiceOrCustomer) {
+        if (Options.SalesSplitPriority == SalesSplitPriorityEnum.InvoiceThanCustomer) {
             // Invoice splits win when present; otherwise the customer's are used.
             result = invoice.SalesSplits.Count == 0 ? invoice.Customer.SalesSplits.Cast<ISalesSplit>().ToList() : invoice.SalesSplits.Cast<ISalesSplit>().ToList();
         } else if (Options.SalesSplitPriority == SalesSplitPriorityEnum.OnlyCustomer) {

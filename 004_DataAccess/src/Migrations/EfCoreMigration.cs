@@ -9,16 +9,35 @@ using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.EntityFrameworkCore.Storage.Internal;
 using Model;
-using Model.StoredProcedureMapping;
 
 #nullable disable
 
 namespace DataAccess.Migrations
 {
-    [DbContext(typeof(CCContext))]
-    [Migration("20240522223246_EfCoreMigration")]
     public partial class EfCoreMigration : Migration
     {
+        /// <summary>
+        /// Creates every table of CCContext's model; a database that already holds the Options table keeps its tables
+        /// as they are.
+        /// </summary>
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            if (OptionsTableExist())
+                return;
+
+            using (CCContext context = new CCContext())
+            {
+                migrationBuilder.Operations.AddRange(context.GetService<IMigrationsModelDiffer>().GetDifferences(null, context.Model));
+            }
+        }
+
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            using (CCContext context = new CCContext())
+            {
+                migrationBuilder.Operations.AddRange(context.GetService<IMigrationsModelDiffer>().GetDifferences(context.Model, null));
+            }
+        }
 
         private static bool OptionsTableExist()
         {

@@ -1,0 +1,8 @@
+#!/usr/bin/env bash
+# Builds every project and runs the tests under Mono (see README).
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet build CommissionCalculator.slnx
+packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: *//')
+export MONO_IOMAP=all
+mono "$packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" tests/bin/Debug/net48/Tests.dll -noshadow
