@@ -80,7 +80,7 @@ namespace AccpacInterface
             }
             catch (Exception ex)
             {
-                throw new AccpacException(ex, accpac, closeConnection: true);
+                throw new AccpacException(ex, accpac, clearAccpacErrors: true);
             }
 
             return customers;
@@ -118,7 +118,7 @@ namespace AccpacInterface
             }
             catch (Exception ex)
             {
-                throw new AccpacException(ex, accpac, closeConnection: true);
+                throw new AccpacException(ex, accpac, clearAccpacErrors: true);
             }
 
             return salesPersons;
@@ -175,7 +175,7 @@ namespace AccpacInterface
                 int accpacType = view.GetFieldValue<int>("TYPE");
                 // we only work with CHAR, INT, BOOL and DATE data types...
                 // 1 - charater; 2 - image; 9 - date; 3 - boolean
-                SmartFieldDataTypeEnum fieldDataType = accpacType switch { 1 => SmartFieldDataTypeEnum.Character, 9 => SmartFieldDataTypeEnum.Date, 3 => SmartFieldDataTypeEnum.Boolean, _ => SmartFieldDataTypeEnum.Numeric };
+                SmartFieldDataTypeEnum fieldDataType = accpacType switch { 1 => SmartFieldDataTypeEnum.Text, 9 => SmartFieldDataTypeEnum.Date, 3 => SmartFieldDataTypeEnum.Boolean, _ => SmartFieldDataTypeEnum.Number };
 
                 string fieldName = view.GetFieldValue<string>("OPTFIELD");
                 string description = view.GetFieldValue<string>("FDESC");
@@ -188,7 +188,7 @@ namespace AccpacInterface
                         Table = tableName,
                         Field = "VALUE",
                         Condition = "OPTFIELD = '" + fieldName + "'",
-                        FieldType = SmartFieldTypeEnum.Optional,
+                        FieldType = SmartFieldTypeEnum.Custom,
                         DataType = fieldDataType
                     });
             }
@@ -588,7 +588,7 @@ namespace AccpacInterface
             // The setting is a comma-separated list, and blank entries are removed so that an
             // empty setting gives an empty list and no NOT IN filter.
             var misc = Properties.Settings.Default.ExcludeSomeMiscChargesList.Split(',').ToList();
-            misc.ForEach(s => s.Cleanup("' ", ""));
+            misc = misc.Select(s => s.Cleanup("' ", "")).ToList();
             misc = misc.Where(s => !String.IsNullOrWhiteSpace(s)).ToList();
             return misc;
         }
@@ -597,12 +597,13 @@ namespace AccpacInterface
 
         public async Task CreatePaymentsAsync(Calculation calculation, Options options, List<SalesPerson> salesPersons, DateTime paymentDate)
         {
-            // each sales person with commission has a total. Determine the payment method, validate it and create the payment models
+            // each sales person with commission has a total per bracket; one payment pays the sum of them. Determine the payment method, validate it and create the payment models
             List<CalculationPaymentModel> payments = [];
             // Totals that were already posted are skipped, so a rerun posts only the unposted or
             // failed ones.
-            foreach (CalculationTotal total in calculation.Totals.Where(t => t.PostingStatus != PostingStatusEnum.Posted))
+            foreach (IGrouping<string, CalculationTotal> personTotals in calculation.Totals.Where(t => t.PostingStatus != PostingStatusEnum.Success).GroupBy(t => t.SalesPersonExternalId))
             {
+                CalculationTotal total = personTotals.First();
                 SalesPerson sp = salesPersons.FirstOrDefault(s => s.ExternalId == total.SalesPersonExternalId);
                 if (sp == null)
                     throw new InvalidOperationException($"Trying to create a payment for sales person external ID={total.SalesPersonExternalId}, but the sales person is not defined in the settings.");
@@ -618,17 +619,18 @@ namespace AccpacInterface
                 payment.LiabilityAccount = String.IsNullOrWhiteSpace(sp.LiabilityAccount) ? options.DefaultLiabilityAccount : sp.LiabilityAccount;
                 payment.EarningCode = String.IsNullOrWhiteSpace(sp.EarningCode) ? options.DefaultEarningCode : sp.EarningCode;
                 payment.PaymentDate = paymentDate;
-                payment.PaymentAmount = total.CommissionAmountDue;
+                payment.PaymentAmount = personTotals.Sum(t => t.CommissionAmountDue);
                 payment.PostingStatus = total.PostingStatus;
+                payment.Totals = personTotals.ToList();
                 
-                if (payment.PaymentMethod == PaymentMethodEnum.AP)
+                if (payment.PaymentMethod == PaymentMethodEnum.Bill)
                 {
                     if (String.IsNullOrWhiteSpace(payment.VendorId))
                         throw new InvalidOperationException("Sales person external ID " + payment.SalesPersonExternalId + " is configured to be paid via AP bill, but the vendor is not specified.");
                     if (String.IsNullOrWhiteSpace(payment.LiabilityAccount))
                         throw new InvalidOperationException("Sales person external ID " + payment.SalesPersonExternalId + " is configured to be paid via AP bill, but the liability account is not specified.");
                 }
-                if (payment.PaymentMethod == PaymentMethodEnum.Payroll)
+                if (payment.PaymentMethod == PaymentMethodEnum.Timecard)
                 {
                     if (String.IsNullOrWhiteSpace(payment.EmployeeId))
                         throw new InvalidOperationException("Sales person external ID " + payment.SalesPersonExternalId + " is configured to be paid via payroll timecard, but the employee ID is not specified.");
@@ -645,14 +647,14 @@ namespace AccpacInterface
                 throw new InvalidOperationException("Payment method cannot be set to Default");
 
             // process the payments depending on the payment method; we process AP and payroll timecards payment methods
-            List<CalculationPaymentModel> apPayments = payments.Where(p => p.PaymentMethod == PaymentMethodEnum.AP).ToList();
+            List<CalculationPaymentModel> apPayments = payments.Where(p => p.PaymentMethod == PaymentMethodEnum.Bill).ToList();
             if (apPayments.Any())
             {
                 General.ProvideFeedback("Creating AP payments...", false, TraceEventType.Information);
                 await CreateApPayments(apPayments, options);
             }
 
-            List<CalculationPaymentModel> payrollPayments = payments.Where(p => p.PaymentMethod == PaymentMethodEnum.Payroll).ToList();
+            List<CalculationPaymentModel> payrollPayments = payments.Where(p => p.PaymentMethod == PaymentMethodEnum.Timecard).ToList();
             if (payrollPayments.Any())
             {
                 General.ProvideFeedback("Creating payroll timecards...", false, TraceEventType.Information);
@@ -661,15 +663,10 @@ namespace AccpacInterface
 
             // update the calculation and totals
             foreach(CalculationPaymentModel payment in payments)
+            foreach (CalculationTotal total in payment.Totals)
             {
-                // This matches only the first total for each salesperson, so the totals are
-                // assumed to be unique per salesperson ID.
-                CalculationTotal total = calculation.Totals.FirstOrDefault(t => t.SalesPersonExternalId == payment.SalesPersonExternalId);
-                if (total == null)
-                    continue;
-
                 // only update PaymentMethod when the payment was posted
-                if (payment.PostingStatus == PostingStatusEnum.Posted)
+                if (payment.PostingStatus == PostingStatusEnum.Success)
                     total.PaymentMethod = payment.PaymentMethod;
 
                 total.PostingStatus = payment.PostingStatus;
@@ -711,6 +708,7 @@ namespace AccpacInterface
 
                             ApInvoice invoice = new ApInvoice();
                             invoice.VendorNo = payment.VendorId;
+                            invoice.DocumentType = DocumentTypeEnum.Invoice;
                             invoice.DocumentDate = payment.PaymentDate;
                             // GeneratedBillNumber is read before BillNextNumber is incremented
                             // below, so each posted bill takes the next number and a failed bill
@@ -725,7 +723,7 @@ namespace AccpacInterface
 
                             await ap.CreateInvoiceAsync(invoice);
 
-                            payment.PostingStatus = PostingStatusEnum.Posted;
+                            payment.PostingStatus = PostingStatusEnum.Success;
                             payment.ErpDocumentId = invoice.DocumentNo;
                             payment.ErrorMessages = null;
                             options.BillNextNumber++;
@@ -738,7 +736,7 @@ namespace AccpacInterface
                         }
                     }
 
-                    if (payments.Any(p => p.PostingStatus == PostingStatusEnum.Posted))
+                    if (payments.Any(p => p.PostingStatus == PostingStatusEnum.Success))
                         accpac.TransactionCommit();
                     else
                     {
@@ -814,7 +812,7 @@ namespace AccpacInterface
 
                         await payrollController.UpsertTimecardAsync(timecard);
 
-                        payment.PostingStatus = PostingStatusEnum.Posted;
+                        payment.PostingStatus = PostingStatusEnum.Success;
                         // Payroll has no document number to report, so the timecard date serves as
                         // the reference.
                         payment.ErpDocumentId = "Timecard Date: " + payment.PaymentDate.ToShortDateString();
@@ -878,6 +876,7 @@ namespace AccpacInterface
             public PostingStatusEnum PostingStatus { get; set; }
             public string ErrorMessages { get; set; }
             public string ErpDocumentId { get; set; }
+            public List<CalculationTotal> Totals { get; set; }
         }
 
         #endregion

@@ -304,13 +304,13 @@ namespace ZENVIVO.Accpac
 									   out retReturnSource,
 									   out retNumericError);
 
-					// Message priority maps to Info and warning to Warning; every other priority
+					// Message priority maps to Message and warning to Warning; every other priority
 					// is reported as Error.
 					accpacErrors.Add(new AccpacError()
 					{
 						Message = errorText,
 						Priority = (retPriority == AccpacCOMAPI.tagErrorPriority.ERRPRI_MESSAGE
-									? AccpacErrorPriority.Info
+									? AccpacErrorPriority.Message
 									: retPriority == AccpacCOMAPI.tagErrorPriority.ERRPRI_WARNING
 									? AccpacErrorPriority.Warning
 									: AccpacErrorPriority.Error)

@@ -4,20 +4,6 @@ using System.Collections.Generic;
 namespace ZENVIVO.Accpac.AP.Invoice
 {
     /// <summary>
-    /// Order matters only if values are cast to numbers; none are added or reordered without
-    /// checking how the view reads them.
-    /// </summary>
-    enum DocumentTypeEnum
-    {
-        Invoice,
-        CreditNote,
-        DebitNote,
-        Interest,
-        Premium
-    }
-
-
-    /// <summary>
     /// Invoice header and its lines; nullable members that stay null are not written.
     /// </summary>
     class ApInvoice
