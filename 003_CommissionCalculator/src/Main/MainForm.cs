@@ -224,7 +224,7 @@ namespace Main
 					ShowForm<RateTablesFormNew>();
 					break;
 				case "SalesPersons":
-					ShowForm<SalesPersonsFormNew>();
+					ShowForm<SalesPersonsForm>();
 					break;
 				case "Customers":
 					ShowForm<CustomersFormNew>();

@@ -58,12 +58,12 @@ namespace Commission_Calculator.Setup
 				lblHelp.Text = sb.ToString();
 
 				// With upper-limit ranges only Range To matters, so the From column is hidden.
-				if (_options.RateTableRangeType == RateTableRangeTypeEnum.UpperLimit) colRangeFrom.Visible = false;
+				if (_options.RateTableRangeType == RateTableRangeTypeEnum.Progressive) colRangeFrom.Visible = false;
 
 				// Range limits are shown with six decimals when they are percentages and as
 				// amounts otherwise.
-				colRangeFrom.DisplayFormat.FormatString = _options.RateTableRangeBase == RateTableRangeBaseEnum.Percentage ? _formatPercentage : _formatAmount;
-				colRangeTo.DisplayFormat.FormatString = _options.RateTableRangeBase == RateTableRangeBaseEnum.Percentage ? _formatPercentage : _formatAmount;
+				colRangeFrom.DisplayFormat.FormatString = _options.RateTableRangeBase == RateTableRangeBaseEnum.ProfitPercentage ? _formatPercentage : _formatAmount;
+				colRangeTo.DisplayFormat.FormatString = _options.RateTableRangeBase == RateTableRangeBaseEnum.ProfitPercentage ? _formatPercentage : _formatAmount;
 				colPercentage.DisplayFormat.FormatString = _formatPercentage;
 				colAmount.DisplayFormat.FormatString = _formatAmount;
 

@@ -1,4 +1,3 @@
-using Commission_Calculator.Properties;
 
 namespace Commission_Calculator.Setup
 {

@@ -1,0 +1,345 @@
+// Stand-in for the DevExpress WinForms grid (see README): a GridControl shows its main GridView's columns in a plain
+// DataGridView bound to the grid's data source, with a footer for column sums. Rows can be added and deleted where
+// the view is editable and the embedded navigator is on; an edited value goes through ValidatingEditor first.
+using System.ComponentModel;
+using System.Windows.Forms;
+using DevExpress.Utils;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Base;
+using DevExpress.XtraGrid.Views.Grid;
+
+namespace DevExpress.XtraGrid
+{
+    public class GridControl : UserControl, ISupportInitialize
+    {
+        public const int InvalidRowHandle = int.MinValue;
+        public const int NewItemRowHandle = int.MinValue + 1;
+
+        private object _dataSource;
+
+        public GridControl()
+        {
+            Grid.DataError += (sender, e) => e.ThrowException = false;
+            Grid.UserAddedRow += (sender, e) => View?.RaiseInitNewRow(e.Row.Index - 1);
+            Grid.CellValidating += (sender, e) => View?.RaiseValidatingEditor(e);
+            Grid.RowsAdded += (sender, e) => UpdateFooter();
+            Grid.RowsRemoved += (sender, e) => UpdateFooter();
+            Grid.CellValueChanged += (sender, e) => UpdateFooter();
+            Grid.DataBindingComplete += (sender, e) => UpdateFooter();
+            Controls.Add(Grid);
+            Controls.Add(Footer);
+        }
+
+        internal DataGridView Grid { get; } = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false };
+        internal Label Footer { get; } = new Label { Dock = DockStyle.Bottom, Visible = false, TextAlign = System.Drawing.ContentAlignment.MiddleRight };
+
+        public BaseView MainView { get; set; }
+        public ItemCollection<BaseView> ViewCollection { get; } = new ItemCollection<BaseView>();
+        public ItemCollection<RepositoryItem> RepositoryItems { get; } = new ItemCollection<RepositoryItem>();
+        public NavigatorBase EmbeddedNavigator { get; } = new NavigatorBase();
+        public bool UseEmbeddedNavigator { get; set; }
+
+        private GridView View => MainView as GridView;
+
+        /// <summary>
+        /// Binds the view's visible columns to the list.
+        /// </summary>
+        public object DataSource
+        {
+            get => _dataSource;
+            set
+            {
+                _dataSource = value;
+                GridView view = View;
+                bool editable = view?.OptionsBehavior.Editable ?? true;
+                Grid.ReadOnly = !editable;
+                Grid.AllowUserToAddRows = Grid.AllowUserToDeleteRows = editable && UseEmbeddedNavigator;
+                Grid.Columns.Clear();
+                foreach (GridColumn column in view?.Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex) ?? Enumerable.Empty<GridColumn>())
+                    Grid.Columns.Add(column.CreateColumn(view));
+                Footer.Visible = view?.OptionsView.ShowFooter ?? false;
+                Grid.DataSource = value;
+                UpdateFooter();
+            }
+        }
+
+        /// <summary>
+        /// Each column's sums over the rows, in the summary's display format.
+        /// </summary>
+        private void UpdateFooter()
+        {
+            if (!Footer.Visible)
+                return;
+
+            IEnumerable<object> items = Grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.DataBoundItem).Where(i => i != null).ToList();
+            Footer.Text = string.Join("   ", View.Columns.SelectMany(c => c.Summary).Select(s =>
+                string.Format(s.DisplayFormat ?? "{0}", items.Sum(i => Convert.ToDecimal(TypeDescriptor.GetProperties(i)[s.FieldName]?.GetValue(i) ?? 0m)))));
+        }
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
+    }
+
+    public class NavigatorBase
+    {
+        public Padding Margin { get; set; }
+    }
+
+    public class GridSummaryItem
+    {
+        public DevExpress.Data.SummaryItemType SummaryType { get; set; }
+        public string FieldName { get; set; }
+        public string DisplayFormat { get; set; }
+    }
+
+    public class GridColumnSummaryItem : GridSummaryItem
+    {
+        public GridColumnSummaryItem(DevExpress.Data.SummaryItemType summaryType, string fieldName, string displayFormat)
+        {
+            SummaryType = summaryType;
+            FieldName = fieldName;
+            DisplayFormat = displayFormat;
+        }
+    }
+}
+
+namespace DevExpress.XtraGrid.Columns
+{
+    public class OptionsColumn
+    {
+        public bool ReadOnly { get; set; }
+    }
+
+    public class OptionsColumnEditForm
+    {
+        public string Caption { get; set; }
+    }
+
+    public class GridColumn : Component
+    {
+        private bool _visible;
+
+        public string Caption { get; set; }
+        public string FieldName { get; set; }
+        public string Name { get; set; }
+        public int VisibleIndex { get; set; } = -1;
+        public int Width { get; set; }
+        public int MinWidth { get; set; }
+        public RepositoryItem ColumnEdit { get; set; }
+        public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
+        public OptionsColumnEditForm OptionsEditForm { get; } = new OptionsColumnEditForm();
+        public AppearanceObject AppearanceCell { get; } = new AppearanceObject();
+        public AppearanceObject AppearanceHeader { get; } = new AppearanceObject();
+        public FormatInfo DisplayFormat { get; } = new FormatInfo();
+        public ItemCollection<GridSummaryItem> Summary { get; } = new ItemCollection<GridSummaryItem>();
+
+        internal DataGridViewColumn Column { get; private set; }
+
+        /// <summary>
+        /// Hiding a bound column hides it in the grid too.
+        /// </summary>
+        public bool Visible
+        {
+            get => _visible;
+            set
+            {
+                _visible = value;
+                if (Column != null)
+                    Column.Visible = value;
+            }
+        }
+
+        internal DataGridViewColumn CreateColumn(GridView view)
+        {
+            DataGridViewColumn column;
+            if (ColumnEdit is RepositoryItemLookUpEdit lookUp)
+            {
+                DataGridViewComboBoxColumn combo = new DataGridViewComboBoxColumn { DisplayMember = lookUp.DisplayMember, ValueMember = lookUp.ValueMember, DataSource = lookUp.DataSource };
+                lookUp.DataSourceChanged += (sender, e) => combo.DataSource = lookUp.DataSource;
+                column = combo;
+            }
+            else
+                column = new DataGridViewTextBoxColumn();
+
+            column.DataPropertyName = FieldName;
+            column.Name = Name ?? FieldName;
+            column.HeaderText = Caption ?? FieldName;
+            column.ReadOnly = OptionsColumn.ReadOnly;
+            column.SortMode = view.OptionsCustomization.AllowSort ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
+            column.MinimumWidth = Math.Max(MinWidth, 2);
+            if (Width > 0)
+                column.Width = Width;
+            column.DefaultCellStyle.Format = DisplayFormat.FormatString;
+            if (AppearanceCell.TextOptions.HAlignment == HorzAlignment.Far)
+                column.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+            column.Tag = this;
+            return Column = column;
+        }
+    }
+}
+
+namespace DevExpress.XtraGrid.Views.Base
+{
+    public class BaseView : Component, ISupportInitialize
+    {
+        public string Name { get; set; }
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
+    }
+}
+
+namespace DevExpress.XtraGrid.Views.Grid
+{
+    public class OptionsBehavior
+    {
+        public bool Editable { get; set; } = true;
+    }
+
+    public class OptionsDetail
+    {
+        public bool EnableMasterViewMode { get; set; }
+    }
+
+    public class OptionsEditForm
+    {
+        public int PopupEditFormWidth { get; set; }
+    }
+
+    public class OptionsView
+    {
+        public bool ShowGroupPanel { get; set; }
+        public bool ShowFooter { get; set; }
+    }
+
+    public class OptionsCustomization
+    {
+        public bool AllowGroup { get; set; } = true;
+        public bool AllowSort { get; set; } = true;
+        public bool AllowColumnMoving { get; set; } = true;
+        public bool AllowFilter { get; set; } = true;
+        public bool AllowQuickHideColumns { get; set; } = true;
+    }
+
+    public class OptionsFilter
+    {
+        public bool AllowFilterEditor { get; set; } = true;
+    }
+
+    public class InitNewRowEventArgs : EventArgs
+    {
+        public InitNewRowEventArgs(int rowHandle)
+        {
+            RowHandle = rowHandle;
+        }
+
+        public int RowHandle { get; }
+    }
+
+    public delegate void InitNewRowEventHandler(object sender, InitNewRowEventArgs e);
+
+    /// <summary>
+    /// Row handles are row positions in the grid, which follow the list since the grid does not sort a bound list.
+    /// </summary>
+    public class GridView : BaseView
+    {
+        public ItemCollection<GridColumn> Columns { get; } = new ItemCollection<GridColumn>();
+        public GridControl GridControl { get; set; }
+        public int DetailHeight { get; set; }
+        public int LevelIndent { get; set; }
+        public int PreviewIndent { get; set; }
+        public OptionsBehavior OptionsBehavior { get; } = new OptionsBehavior();
+        public OptionsDetail OptionsDetail { get; } = new OptionsDetail();
+        public OptionsEditForm OptionsEditForm { get; } = new OptionsEditForm();
+        public OptionsView OptionsView { get; } = new OptionsView();
+        public OptionsCustomization OptionsCustomization { get; } = new OptionsCustomization();
+        public OptionsFilter OptionsFilter { get; } = new OptionsFilter();
+
+        public event InitNewRowEventHandler InitNewRow;
+        public event BaseContainerValidateEditorEventHandler ValidatingEditor;
+
+        private DataGridView Grid => GridControl.Grid;
+
+        public int FocusedRowHandle
+        {
+            get
+            {
+                DataGridViewCell cell = Grid.CurrentCell;
+                return cell == null ? GridControl.InvalidRowHandle : Grid.Rows[cell.RowIndex].IsNewRow ? GridControl.NewItemRowHandle : cell.RowIndex;
+            }
+        }
+
+        /// <summary>
+        /// Moving the focus while a cell is being edited waits until the edit is over.
+        /// </summary>
+        public GridColumn FocusedColumn
+        {
+            get => Grid.CurrentCell?.OwningColumn.Tag as GridColumn;
+            set
+            {
+                void Focus()
+                {
+                    if (Grid.CurrentCell != null && value?.Column?.DataGridView == Grid)
+                        Grid.CurrentCell = Grid[value.Column.Index, Grid.CurrentCell.RowIndex];
+                }
+
+                if (Grid.IsCurrentCellInEditMode && Grid.IsHandleCreated)
+                    Grid.BeginInvoke((Action)Focus);
+                else
+                    Focus();
+            }
+        }
+
+        public int GetDataSourceRowIndex(int rowHandle) =>
+            rowHandle >= 0 && rowHandle < Grid.Rows.Count && !Grid.Rows[rowHandle].IsNewRow ? rowHandle : -1;
+
+        public int GetRowHandle(int dataSourceIndex) => dataSourceIndex;
+
+        /// <summary>
+        /// Sets the bound item's property and shows the new value.
+        /// </summary>
+        public void SetRowCellValue(int rowHandle, string fieldName, object value)
+        {
+            object item = Grid.Rows[rowHandle].DataBoundItem;
+            PropertyDescriptor property = TypeDescriptor.GetProperties(item)[fieldName];
+            property.SetValue(item, value == null ? null : Convert.ChangeType(value, Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType));
+            Grid.InvalidateRow(rowHandle);
+        }
+
+        public void BestFitColumns()
+        {
+            Grid.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
+        }
+
+        internal void RaiseInitNewRow(int rowHandle)
+        {
+            InitNewRow?.Invoke(this, new InitNewRowEventArgs(rowHandle));
+        }
+
+        /// <summary>
+        /// A value the user typed is offered to ValidatingEditor; a refused one stays in the editor with its error.
+        /// </summary>
+        internal void RaiseValidatingEditor(DataGridViewCellValidatingEventArgs e)
+        {
+            if (!Grid.IsCurrentCellDirty)
+                return;
+
+            BaseContainerValidateEditorEventArgs args = new BaseContainerValidateEditorEventArgs(e.FormattedValue);
+            ValidatingEditor?.Invoke(this, args);
+            e.Cancel = !args.Valid;
+            Grid.Rows[e.RowIndex].Cells[e.ColumnIndex].ErrorText = args.Valid ? "" : args.ErrorText;
+        }
+    }
+}
