@@ -1,6 +1,7 @@
 // Stand-in for the DevExpress WinForms grid (see README): a GridControl shows its main GridView's columns in a plain
-// DataGridView bound to the grid's data source, with a footer for column sums. Rows can be added and deleted where
-// the view is editable and the embedded navigator is on; an edited value goes through ValidatingEditor first.
+// DataGridView bound to the grid's data source, with a footer for column sums. Where the view is editable and the
+// embedded navigator is on, the navigator's Append and Remove buttons add and delete rows; an edited value goes
+// through ValidatingEditor first.
 using System.ComponentModel;
 using System.Windows.Forms;
 using DevExpress.Utils;
@@ -15,24 +16,26 @@ namespace DevExpress.XtraGrid
     public class GridControl : UserControl, ISupportInitialize
     {
         public const int InvalidRowHandle = int.MinValue;
-        public const int NewItemRowHandle = int.MinValue + 1;
 
         private object _dataSource;
 
         public GridControl()
         {
             Grid.DataError += (sender, e) => e.ThrowException = false;
-            Grid.UserAddedRow += (sender, e) => View?.RaiseInitNewRow(e.Row.Index - 1);
             Grid.CellValidating += (sender, e) => View?.RaiseValidatingEditor(e);
             Grid.RowsAdded += (sender, e) => UpdateFooter();
             Grid.RowsRemoved += (sender, e) => UpdateFooter();
             Grid.CellValueChanged += (sender, e) => UpdateFooter();
             Grid.DataBindingComplete += (sender, e) => UpdateFooter();
+            Navigator.Items.Add(new ToolStripButton("Append", null, (sender, e) => Append()) { Name = "Append" });
+            Navigator.Items.Add(new ToolStripButton("Remove", null, (sender, e) => Remove()) { Name = "Remove" });
             Controls.Add(Grid);
             Controls.Add(Footer);
+            Controls.Add(Navigator);
         }
 
-        internal DataGridView Grid { get; } = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false };
+        internal DataGridView Grid { get; } = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false, AllowUserToAddRows = false, AllowUserToDeleteRows = false };
+        internal ToolStrip Navigator { get; } = new ToolStrip { Dock = DockStyle.Bottom, GripStyle = ToolStripGripStyle.Hidden, Visible = false };
         internal Label Footer { get; } = new Label { Dock = DockStyle.Bottom, Visible = false, TextAlign = System.Drawing.ContentAlignment.MiddleRight };
 
         public BaseView MainView { get; set; }
@@ -55,7 +58,7 @@ namespace DevExpress.XtraGrid
                 GridView view = View;
                 bool editable = view?.OptionsBehavior.Editable ?? true;
                 Grid.ReadOnly = !editable;
-                Grid.AllowUserToAddRows = Grid.AllowUserToDeleteRows = editable && UseEmbeddedNavigator;
+                Navigator.Visible = editable && UseEmbeddedNavigator;
                 Grid.Columns.Clear();
                 foreach (GridColumn column in view?.Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex) ?? Enumerable.Empty<GridColumn>())
                     Grid.Columns.Add(column.CreateColumn(view));
@@ -63,6 +66,32 @@ namespace DevExpress.XtraGrid
                 Grid.DataSource = value;
                 UpdateFooter();
             }
+        }
+
+        private CurrencyManager Manager => (CurrencyManager)Grid.BindingContext[Grid.DataSource, Grid.DataMember];
+
+        /// <summary>
+        /// Adds an item to the list, focuses its row and raises InitNewRow for it.
+        /// </summary>
+        private void Append()
+        {
+            Grid.EndEdit();
+            Manager.AddNew();
+            Manager.EndCurrentEdit();
+            int row = Manager.Position;
+            // Mono's binding source does not hand the commit on to its list, which may hold the new item back until then.
+            System.Collections.IList list = Manager.List;
+            while (list is BindingSource source)
+                list = source.List;
+            (list as ICancelAddNew)?.EndNew(row);
+            Grid.CurrentCell = Grid.Rows[row].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            View?.RaiseInitNewRow(row);
+        }
+
+        private void Remove()
+        {
+            if (Manager.Count > 0)
+                Manager.RemoveAt(Manager.Position);
         }
 
         /// <summary>
@@ -272,38 +301,19 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         private DataGridView Grid => GridControl.Grid;
 
-        public int FocusedRowHandle
-        {
-            get
-            {
-                DataGridViewCell cell = Grid.CurrentCell;
-                return cell == null ? GridControl.InvalidRowHandle : Grid.Rows[cell.RowIndex].IsNewRow ? GridControl.NewItemRowHandle : cell.RowIndex;
-            }
-        }
+        public int FocusedRowHandle => Grid.CurrentCell?.RowIndex ?? GridControl.InvalidRowHandle;
 
-        /// <summary>
-        /// Moving the focus while a cell is being edited waits until the edit is over.
-        /// </summary>
         public GridColumn FocusedColumn
         {
             get => Grid.CurrentCell?.OwningColumn.Tag as GridColumn;
             set
             {
-                void Focus()
-                {
-                    if (Grid.CurrentCell != null && value?.Column?.DataGridView == Grid)
-                        Grid.CurrentCell = Grid[value.Column.Index, Grid.CurrentCell.RowIndex];
-                }
-
-                if (Grid.IsCurrentCellInEditMode && Grid.IsHandleCreated)
-                    Grid.BeginInvoke((Action)Focus);
-                else
-                    Focus();
+                if (Grid.CurrentCell != null && value?.Column?.DataGridView == Grid)
+                    Grid.CurrentCell = Grid[value.Column.Index, Grid.CurrentCell.RowIndex];
             }
         }
 
-        public int GetDataSourceRowIndex(int rowHandle) =>
-            rowHandle >= 0 && rowHandle < Grid.Rows.Count && !Grid.Rows[rowHandle].IsNewRow ? rowHandle : -1;
+        public int GetDataSourceRowIndex(int rowHandle) => rowHandle >= 0 && rowHandle < Grid.Rows.Count ? rowHandle : -1;
 
         public int GetRowHandle(int dataSourceIndex) => dataSourceIndex;
 
@@ -329,11 +339,12 @@ namespace DevExpress.XtraGrid.Views.Grid
         }
 
         /// <summary>
-        /// A value the user typed is offered to ValidatingEditor; a refused one stays in the editor with its error.
+        /// A value the user typed is offered to ValidatingEditor before it is taken; a refused one stays in the editor,
+        /// and the cell shows the error.
         /// </summary>
         internal void RaiseValidatingEditor(DataGridViewCellValidatingEventArgs e)
         {
-            if (!Grid.IsCurrentCellDirty)
+            if (!Grid.IsCurrentCellInEditMode)
                 return;
 
             BaseContainerValidateEditorEventArgs args = new BaseContainerValidateEditorEventArgs(e.FormattedValue);
