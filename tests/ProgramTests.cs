@@ -1,11 +1,15 @@
 using System.Windows.Forms;
+using Commission_Calculator.Calculations;
 using Commission_Calculator.License;
 using Commission_Calculator.Setup;
+using Commission_Calculator.Smart;
 using DataAccess;
 using Helpers;
 using Main;
 using Microsoft.EntityFrameworkCore;
+using Model.Report;
 using Model.Setup;
+using Model.Smart;
 using Xunit;
 
 namespace Tests;
@@ -42,19 +46,18 @@ public class ProgramTests : IDisposable
     }
 
     /// <summary>
-    /// Double-clicks the group's icon, then the screen's icon, in the main window.
+    /// Clicks the group in the accordion, then double-clicks the screen's icon.
     /// </summary>
     internal static T Open<T>(MainForm main, string group, string item) where T : Form, new()
     {
         Ui.Run(() =>
         {
+            TreeNode node = Ui.Field<DevExpress.XtraBars.Navigation.AccordionControl>(main, "accordionMain").Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == group);
+            Ui.Call(node.TreeView, "OnNodeMouseClick", new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, 0, 0));
             ListView icons = Ui.Field<ListView>(main, "lvwMain");
-            foreach (string name in new[] { group, item })
-            {
-                icons.SelectedItems.Clear();
-                icons.Items[name].Selected = true;
-                Ui.Call(main, "lvwMain_DoubleClick", icons, EventArgs.Empty);
-            }
+            icons.SelectedItems.Clear();
+            icons.Items[item].Selected = true;
+            Ui.Call(main, "lvwMain_DoubleClick", icons, EventArgs.Empty);
         });
         return Ui.Run(() => Application.OpenForms.OfType<T>().Single());
     }
@@ -176,19 +179,23 @@ public class ProgramTests : IDisposable
     }
 
     /// <summary>
-    /// Options, the synchronized customers and sales persons and the rate table Std, where they are not there yet.
+    /// Options paid by invoice date and by bill, the rate table Std, the customers and the sales persons paid by bill
+    /// from their vendors, whatever other tests made of them.
     /// </summary>
     private static void Seed()
     {
         Ui.Run(() =>
         {
             CCContext context = Factory.GetDbContext();
-            if (!context.Options.Any())
-                context.Options.Add(new Options { DefaultPaymentMethod = PaymentMethodEnum.Bill, DefaultLiabilityAccount = "2100", BillPrefix = "CB" });
+            Options options = context.Options.FirstOrDefault() ?? context.Options.Add(new Options()).Entity;
+            (options.CommissionPaidOn, options.RateTableRangeType, options.RateApplyTo, options.SalesSplitPriority) = (CommissionPaidOnEnum.InvoiceDate, RateTableRangeTypeEnum.Progressive, RateApplyToEnum.IndividualTransactions, SalesSplitPriorityEnum.InvoiceThanCustomer);
+            (options.DefaultPaymentMethod, options.DefaultLiabilityAccount, options.BillPrefix, options.BillNumericLength) = (PaymentMethodEnum.Bill, "2100", "CB", 6);
             RateTable std = context.RateTables.FirstOrDefault(t => t.Description == "Std") ?? context.RateTables.Add(TestData.Table("Std", (1000, 5), (999999, 10))).Entity;
             foreach ((string id, string name, string vendor) in new[] { ("SP1", "Ann", "V1"), ("SP2", "Bob", "V2") })
-                if (!context.SalesPersons.Any(s => s.ExternalId == id))
-                    context.SalesPersons.Add(new SalesPerson { ExternalId = id, Name = name, VendorId = vendor, RateTable = std });
+            {
+                SalesPerson salesPerson = context.SalesPersons.FirstOrDefault(s => s.ExternalId == id) ?? context.SalesPersons.Add(new SalesPerson { ExternalId = id, Name = name }).Entity;
+                (salesPerson.RateTable, salesPerson.PaymentMethod, salesPerson.VendorId, salesPerson.EmployeeId) = (std, PaymentMethodEnum.Default, vendor, null);
+            }
             foreach ((string id, string name) in new[] { ("C1", "Acme"), ("C2", "Bolt") })
                 if (!context.Customers.Any(c => c.ExternalId == id))
                     context.Customers.Add(new Customer { ExternalId = id, Name = name });
@@ -246,5 +253,238 @@ public class ProgramTests : IDisposable
         Assert.Equal("Values in the ranges must be arranged in ascending order.", error);
         using CCContext database = Database();
         Assert.Equal([(2000m, 4m), (999999m, 8m)], database.RateTables.Include(t => t.Details).Single(t => t.Description == "Gold").Details.OrderBy(d => d.UpTo).Select(d => (d.UpTo, d.Rate)));
+    }
+
+    [Fact]
+    public void SalesPersonsGetTheirRateTableAndPayment()
+    {
+        Seed();
+        MainForm main = Start();
+        SalesPersonsForm form = Open<SalesPersonsForm>(main, "Setup", "SalesPersons");
+        string rateTable = Ui.Run(() =>
+        {
+            DataGridView grid = Ui.Field<DataGridView>(form, "dgv");
+            int row = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["ExternalId"].Value == "SP1").Index;
+            grid.Rows[row].Cells["PaymentMethod"].Value = PaymentMethodEnum.Timecard;
+            Type(grid, row, "EmployeeId", "E7");
+            string shown = (string)grid.Rows[row].Cells["RateTable"].FormattedValue;
+            Ui.Field<Button>(form, "cmdOK").PerformClick();
+            return shown;
+        });
+
+        Assert.Equal("Std", rateTable);
+        using CCContext database = Database();
+        SalesPerson saved = database.SalesPersons.Single(s => s.ExternalId == "SP1");
+        Assert.Equal((PaymentMethodEnum.Timecard, "E7"), (saved.PaymentMethod, saved.EmployeeId));
+    }
+
+    [Fact]
+    public void CustomersGetSalesSplitsWithoutRepeatedSalesPersons()
+    {
+        Seed();
+        MainForm main = Start();
+        CustomersFormNew form = Open<CustomersFormNew>(main, "Setup", "Customers");
+        (List<string> refused, string footer) = Ui.Run(() =>
+        {
+            DataGridView customers = Grid(Ui.Field<DevExpress.XtraGrid.GridControl>(form, "dxgCustomers"));
+            DevExpress.XtraGrid.GridControl splitsGrid = Ui.Field<DevExpress.XtraGrid.GridControl>(form, "dxgSalesSplit");
+            DataGridView splits = Grid(splitsGrid);
+            CCContext context = Factory.GetDbContext();
+            int sp1 = context.SalesPersons.Single(s => s.ExternalId == "SP1").Id, sp2 = context.SalesPersons.Single(s => s.ExternalId == "SP2").Id;
+            customers.CurrentCell = customers.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["colExternalId"].Value == "C2").Cells[0];
+            while (splits.Rows.Count > 0)
+                Navigate(splitsGrid, "Remove");
+            foreach (decimal percentage in new[] { 60m, 40m })
+            {
+                Navigate(splitsGrid, "Append");
+                splits.CurrentRow.Cells["colSalesPerson"].Value = sp1;
+                Type(splits, splits.CurrentRow.Index, "colSalesSplit", percentage.ToString());
+            }
+            Ui.Field<DevExpress.XtraEditors.SimpleButton>(form, "cmdOK").PerformClick();
+            List<string> messages = Ui.Messages.ToList();
+            splits.Rows[1].Cells["colSalesPerson"].Value = sp2;
+            string sum = splitsGrid.Controls.OfType<Label>().Single().Text;
+            Ui.Field<DevExpress.XtraEditors.SimpleButton>(form, "cmdOK").PerformClick();
+            return (messages, sum);
+        });
+
+        Assert.Contains("The following customers have the same sales person assigned multiple times: 'C2-Bolt'", refused);
+        Assert.Equal("SUM=100.000000", footer);
+        using CCContext database = Database();
+        Assert.Equal([("SP1", 60m), ("SP2", 40m)], database.Customers.Include(c => c.SalesSplits).ThenInclude(s => s.SalesPerson).Single(c => c.ExternalId == "C2").SalesSplits
+            .OrderBy(s => s.SalesPerson.ExternalId).Select(s => (s.SalesPerson.ExternalId, s.SplitPercentage)));
+    }
+
+    /// <summary>
+    /// Checks the offered fields with these descriptions in the Smart Fields screen and saves.
+    /// </summary>
+    private static SmartFieldSelectionForm SelectSmartFields(MainForm main, params string[] descriptions)
+    {
+        SmartFieldSelectionForm form = Open<SmartFieldSelectionForm>(main, "Smart Rules", "SmartFields");
+        Ui.Wait(() => form.Loading);
+        Ui.Run(() =>
+        {
+            foreach (TreeNode node in form.tvwFields.Nodes.Cast<TreeNode>().SelectMany(l => l.Nodes.Cast<TreeNode>()))
+                node.Checked = descriptions.Contains(node.Text);
+            form.cmdOK.PerformClick();
+        });
+        return form;
+    }
+
+    [Fact]
+    public void SmartFieldsAreChosenFromTheOfferedOnes()
+    {
+        MainForm main = Start();
+        SmartFieldSelectionForm form = Open<SmartFieldSelectionForm>(main, "Smart Rules", "SmartFields");
+        Ui.Wait(() => form.Loading);
+        Assert.Equal(["Customer", "Customer Optional Fields", "Invoice", "Invoice Optional Fields", "Ship-To Location Optional Fields"], Ui.Run(() => form.tvwFields.Nodes.Cast<TreeNode>().Select(n => n.Text).ToList()));
+        Ui.Run(() => form.Close());
+
+        SelectSmartFields(main, "Customer Group", "Region");
+
+        using CCContext database = Database();
+        Assert.Equal([("Customer", "ARCUS.IDGRP"), ("Invoice Optional Fields", "AROBLO.VALUE.REGION")],
+            database.SmartFieldSelections.Include(s => s.SmartField).ThenInclude(f => f.Location).AsEnumerable().Select(s => (s.SmartField.Location.Description, s.SmartField.Code)).OrderBy(s => s.Code));
+    }
+
+    [Fact]
+    public void SmartRulesAreAddedWithConditionsAndOverrides()
+    {
+        Seed();
+        MainForm main = Start();
+        SelectSmartFields(main, "Customer Group", "Region", "Score");
+        SmartRulesListForm list = Open<SmartRulesListForm>(main, "Smart Rules", "SmartRules");
+        string code = "R" + DateTime.Now.Ticks % 100000;
+
+        Ui.Post(() => Ui.Field<DevExpress.XtraEditors.SimpleButton>(list, "cmdAdd").PerformClick());
+        SmartRuleEditForm edit = Ui.WaitFor<SmartRuleEditForm>();
+        Ui.Run(() =>
+        {
+            CCContext context = Factory.GetDbContext();
+            SmartField score = context.SmartFields.Single(f => f.Code == "AROBLO.VALUE.SCORE");
+            SalesPerson sp2 = context.SalesPersons.Single(s => s.ExternalId == "SP2");
+            (edit.txtCode.Text, edit.txtDescription.Text, edit.numEvaluationOrder.Value) = (code, "High scores", 3);
+            edit.cmdAddCondition.PerformClick();
+            edit.dgvConditions.CurrentRow.Cells["colField"].Value = score.Id;
+            edit.dgvConditions.CurrentRow.Cells["colComparison"].Value = SmartComparisonEnum.Between;
+            Type(edit.dgvConditions, 0, "colValue1", "10");
+            Type(edit.dgvConditions, 0, "colValue2", "2O");
+            Type(edit.dgvConditions, 0, "colValue2", "20");
+            edit.cmdAddSplit.PerformClick();
+            edit.dgvSplitOverrides.CurrentRow.Cells["colSplitSalesPerson"].Value = sp2.Id;
+            Type(edit.dgvSplitOverrides, 0, "colSplitPercentage", "100");
+            edit.cmdAddRate.PerformClick();
+            edit.dgvRateOverrides.CurrentRow.Cells["colRateSalesPerson"].Value = sp2;
+            edit.dgvRateOverrides.CurrentRow.Cells["colRateTable"].Value = context.RateTables.Single(t => t.Description == "Std");
+            edit.cmdOK.PerformClick();
+        });
+        Ui.Run(() => { });
+
+        Assert.Contains("'2O' is not a valid number value.", Ui.Messages);
+        using CCContext database = Database();
+        SmartRule rule = database.SmartRules.Include(r => r.Conditions).ThenInclude(c => c.Field).Include(r => r.SplitOverrides).ThenInclude(o => o.SalesPerson)
+            .Include(r => r.RateOverrides).ThenInclude(o => o.RateTable).Single(r => r.Code == code);
+        SmartCondition condition = rule.Conditions.Single();
+        Assert.Equal(("High scores", 3, "AROBLO.VALUE.SCORE", SmartComparisonEnum.Between, 10m, 20m), (rule.Description, rule.EvaluationOrder, condition.Field.Code, condition.Comparison, condition.Value1IfNumber.Value, condition.Value2IfNumber.Value));
+        Assert.Equal(("SP2", 100m), (rule.SplitOverrides.Single().SalesPerson.ExternalId, rule.SplitOverrides.Single().SplitPercentage));
+        Assert.Equal("Std", rule.RateOverrides.Single().RateTable.Description);
+        Assert.Contains(code, Ui.Run(() => Grid(Ui.Field<DevExpress.XtraGrid.GridControl>(list, "dxgSmartRules")).Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["colCode"].Value).ToList()));
+    }
+
+    private static Calculation NewCalculation(CalculationsListForm form, bool filter = false)
+    {
+        Calculation calculation = null;
+        Ui.Wait(async () => calculation = await form.CreateCalculationAsync("January", new DateTime(2026, 1, 1), new DateTime(2026, 1, 31), filter, "SP2", "SP2"));
+        return calculation;
+    }
+
+    [Fact]
+    public void ANewCalculationIsCalculatedAndSavedAsDraft()
+    {
+        Seed();
+        MainForm main = Start();
+        CalculationsListForm form = Open<CalculationsListForm>(main, "Commissions", "CalculationsList");
+
+        Calculation calculation = NewCalculation(form);
+        Calculation filtered = NewCalculation(form, filter: true);
+
+        using CCContext database = Database();
+        Calculation saved = database.Calculations.Include(c => c.Details).Include(c => c.Totals).Single(c => c.Id == calculation.Id);
+        Assert.Equal(("January", CalculationStatusEnum.Draft, Environment.UserName, CommissionPaidOnEnum.InvoiceDate), (saved.Description, saved.Status, saved.CreatedBy, saved.CommissionPaidOn));
+        Assert.Equal(["IN1", "IN2"], saved.Details.Select(d => d.InvoiceNo).Distinct().OrderBy(n => n));
+        Assert.Equal((saved.Totals.Sum(t => t.CommissionAmountDue), saved.Totals.Select(t => t.SalesPersonExternalId).Distinct().Count()), (saved.TotalDue, saved.NumberOfSalesPersons));
+        Assert.True(saved.TotalDue > 0);
+        Assert.Equal(["SP2"], database.CalculationTotals.Where(t => t.CalculationId == filtered.Id).Select(t => t.SalesPersonExternalId).Distinct());
+        Assert.Equal((true, "SP2", "SP2"), (filtered.FilterBySalesPerson, filtered.SalesPersonExternalIdFrom, filtered.SalesPersonExternalIdTo));
+        Assert.Contains(calculation, Ui.Run(() => form.dgvCalculations.Rows.Cast<DataGridViewRow>().Select(r => r.DataBoundItem).ToList()));
+    }
+
+    [Fact]
+    public void ACalculationIsReportedToAWorkbook()
+    {
+        Seed();
+        MainForm main = Start();
+        CalculationsListForm form = Open<CalculationsListForm>(main, "Commissions", "CalculationsList");
+        Calculation calculation = NewCalculation(form);
+        string file = Path.Combine(Path.GetTempPath(), $"calculation-{Guid.NewGuid()}.xlsx");
+
+        Ui.Wait(() => form.ReportAsync(calculation, file));
+
+        using (ClosedXML.Excel.XLWorkbook workbook = new ClosedXML.Excel.XLWorkbook(file))
+            Assert.Equal(new[] { "Parameters", "Details", "Totals" }.Concat(calculation.Totals.Select(t => t.SalesPersonExternalId).Distinct().OrderBy(s => s)), workbook.Worksheets.Select(w => w.Name));
+        File.Delete(file);
+    }
+
+    [Fact]
+    public void ACalculationIsPostedAsBillsAndDeleted()
+    {
+        Seed();
+        MainForm main = Start();
+        CalculationsListForm form = Open<CalculationsListForm>(main, "Commissions", "CalculationsList");
+        Calculation calculation = NewCalculation(form);
+        int next = Ui.Run(() => Factory.GetDbContext().Options.First().BillNextNumber);
+
+        Ui.Wait(() => form.PostAsync(calculation, new DateTime(2026, 2, 5)));
+
+        using (CCContext database = Database())
+        {
+            Calculation saved = database.Calculations.Include(c => c.Totals).Single(c => c.Id == calculation.Id);
+            Assert.Equal(CalculationStatusEnum.Posted, saved.Status);
+            Assert.All(saved.Totals, t => Assert.Equal((PostingStatusEnum.Success, Environment.UserName, new DateTime(2026, 2, 5)), (t.PostingStatus, t.PostedBy, t.ErpDocumentDate.Value)));
+            Assert.Equal(next + 2, database.Options.First().BillNextNumber);
+            Assert.Equal($"CB{next:000000}", saved.Totals.First(t => t.SalesPersonExternalId == "SP1").ErpDocumentId);
+        }
+
+        Ui.Answer = DialogResult.Yes;
+        Ui.Run(() =>
+        {
+            form.dgvCalculations.CurrentCell = form.dgvCalculations.Rows.Cast<DataGridViewRow>().Single(r => r.DataBoundItem == calculation).Cells[0];
+            form.cmdDelete.PerformClick();
+        });
+
+        using (CCContext database = Database())
+        {
+            Assert.False(database.Calculations.Any(c => c.Id == calculation.Id));
+            Assert.False(database.CalculationTotals.Any(t => t.CalculationId == calculation.Id));
+        }
+    }
+
+    [Fact]
+    public void HelpOpensTheUserGuideAndTheAboutBox()
+    {
+        MainForm main = Start();
+        Ui.Messages.Clear();
+
+        Ui.Run(() => Ui.Call(main, "mnuHelpUserGuide_Click", main, EventArgs.Empty));
+        AboutBox about = Ui.Run(() =>
+        {
+            AboutBox box = new AboutBox();
+            box.Show();
+            return box;
+        });
+
+        Assert.Empty(Ui.Messages);
+        Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location), "Resources", "ZENVIVO Commissions Master User Guide.pdf")));
+        Assert.Equal(("Commission Calculator", "Version 3.0.0.0", "Copyright © 2024"), Ui.Run(() => (about.lblProduct.Text, about.lblVersion.Text, about.lblCopyright.Text)));
     }
 }

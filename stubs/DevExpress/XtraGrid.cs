@@ -23,6 +23,7 @@ namespace DevExpress.XtraGrid
         {
             Grid.DataError += (sender, e) => e.ThrowException = false;
             Grid.CellValidating += (sender, e) => View?.RaiseValidatingEditor(e);
+            Grid.CellFormatting += ShowLookUpText;
             Grid.RowsAdded += (sender, e) => UpdateFooter();
             Grid.RowsRemoved += (sender, e) => UpdateFooter();
             Grid.CellValueChanged += (sender, e) => UpdateFooter();
@@ -68,6 +69,22 @@ namespace DevExpress.XtraGrid
             }
         }
 
+        /// <summary>
+        /// A lookup cell shows its item's display member; Mono's grid would show the value.
+        /// </summary>
+        private void ShowLookUpText(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            if (e.RowIndex < 0 || e.Value == null || !(Grid.Columns[e.ColumnIndex].Tag is GridColumn { ColumnEdit: RepositoryItemLookUpEdit lookUp }) || !(lookUp.DataSource is System.Collections.IEnumerable items))
+                return;
+
+            object item = items.Cast<object>().FirstOrDefault(i => Equals(TypeDescriptor.GetProperties(i)[lookUp.ValueMember]?.GetValue(i), e.Value));
+            if (item != null)
+            {
+                e.Value = TypeDescriptor.GetProperties(item)[lookUp.DisplayMember]?.GetValue(item);
+                e.FormattingApplied = true;
+            }
+        }
+
         private CurrencyManager Manager => (CurrencyManager)Grid.BindingContext[Grid.DataSource, Grid.DataMember];
 
         /// <summary>
@@ -105,6 +122,16 @@ namespace DevExpress.XtraGrid
             IEnumerable<object> items = Grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.DataBoundItem).Where(i => i != null).ToList();
             Footer.Text = string.Join("   ", View.Columns.SelectMany(c => c.Summary).Select(s =>
                 string.Format(s.DisplayFormat ?? "{0}", items.Sum(i => Convert.ToDecimal(TypeDescriptor.GetProperties(i)[s.FieldName]?.GetValue(i) ?? 0m)))));
+        }
+
+        /// <summary>
+        /// The grid lets go of its list, which may outlive it.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                Grid.DataSource = null;
+            base.Dispose(disposing);
         }
 
         public void BeginInit()

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
@@ -112,6 +113,25 @@ namespace Helpers
         {
             foreach (DataGridViewColumn column in grid.Columns)
                 column.Width = (int)Math.Round(column.Width * factor.Width);
+        }
+
+        /// <summary>
+        /// Shows a lookup cell by its item's display member. Mono draws the cell's value itself, an Id for instance.
+        /// </summary>
+        public static void ShowLookupNames(this DataGridView grid)
+        {
+            grid.CellFormatting += (sender, e) =>
+            {
+                if (e.RowIndex < 0 || e.Value == null || !(grid.Columns[e.ColumnIndex] is DataGridViewComboBoxColumn column) || !(column.DataSource is System.Collections.IEnumerable items))
+                    return;
+
+                object item = items.Cast<object>().FirstOrDefault(i => Equals(string.IsNullOrEmpty(column.ValueMember) ? i : TypeDescriptor.GetProperties(i)[column.ValueMember].GetValue(i), e.Value));
+                if (item != null)
+                {
+                    e.Value = TypeDescriptor.GetProperties(item)[column.DisplayMember].GetValue(item);
+                    e.FormattingApplied = true;
+                }
+            };
         }
     }
 }

@@ -136,7 +136,8 @@ namespace Commission_Calculator.Calculations
             calculation.Status = CalculationStatusEnum.Draft;
             calculation.UpdateTotals();
 
-            _calculations.Add(calculation);
+            // Added with its details and totals; the tracked list the grid shows gets it too.
+            _context.Calculations.Add(calculation);
             _context.SaveChanges();
             return calculation;
         }
@@ -260,6 +261,8 @@ namespace Commission_Calculator.Calculations
 
         private void CalculationsListForm_FormClosed(object sender, FormClosedEventArgs e)
         {
+            // The grids let go of the context's list, which outlives this screen.
+            dgvCalculations.DataSource = dgvTotals.DataSource = null;
             this.DisposeForm();
         }
 

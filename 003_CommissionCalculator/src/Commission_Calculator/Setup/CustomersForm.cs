@@ -49,6 +49,7 @@ namespace Commission_Calculator.Setup
                 salesPersonColumn.DataSource = _context.SalesPersons.OrderBy(sp => sp.Name).ToList();
                 salesPersonColumn.DisplayMember = "Name";
                 salesPersonColumn.ValueMember = "Id";
+                dgvSalesSplit.ShowLookupNames();
             }
             catch (Exception ex)
             {

@@ -56,6 +56,7 @@ namespace Commission_Calculator.Setup
                     typeof(PaymentMethodEnum));
                 d.DisplayMember = "Name";
                 d.ValueMember = "Value";
+                dgv.ShowLookupNames();
             }
             catch (Exception ex)
             {

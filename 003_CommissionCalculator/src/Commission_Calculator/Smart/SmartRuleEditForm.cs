@@ -18,6 +18,7 @@ namespace Commission_Calculator.Smart
     {
         private CCContext _context;
         private List<SmartField> _fields;
+        private object _typedValue;
 
         private DevExpress.XtraEditors.LabelControl lblCode;
         private DevExpress.XtraEditors.LabelControl lblDescription;
@@ -39,6 +40,12 @@ namespace Commission_Calculator.Smart
         private DataGridViewTextBoxColumn colSplitPercentage;
         private DataGridViewComboBoxColumn colRateSalesPerson;
         private DataGridViewComboBoxColumn colRateTable;
+        internal DevExpress.XtraEditors.SimpleButton cmdAddCondition;
+        private DevExpress.XtraEditors.SimpleButton cmdRemoveCondition;
+        internal DevExpress.XtraEditors.SimpleButton cmdAddSplit;
+        private DevExpress.XtraEditors.SimpleButton cmdRemoveSplit;
+        internal DevExpress.XtraEditors.SimpleButton cmdAddRate;
+        private DevExpress.XtraEditors.SimpleButton cmdRemoveRate;
         internal DevExpress.XtraEditors.SimpleButton cmdOK;
         private DevExpress.XtraEditors.SimpleButton cmdCancel;
 
@@ -80,6 +87,9 @@ namespace Commission_Calculator.Smart
                 colRateTable.DataSource = _context.GetRateTables();
                 colRateTable.DisplayMember = "Description";
 
+                dgvConditions.ShowLookupNames();
+                dgvSplitOverrides.ShowLookupNames();
+                dgvRateOverrides.ShowLookupNames();
                 dgvConditions.DataSource = new BindingSource { DataSource = Rule.Conditions };
                 dgvSplitOverrides.DataSource = new BindingSource { DataSource = Rule.SplitOverrides };
                 dgvRateOverrides.DataSource = new BindingSource { DataSource = Rule.RateOverrides };
@@ -92,46 +102,81 @@ namespace Commission_Calculator.Smart
         }
 
         /// <summary>
-        /// A new condition's field is the one picked, so that its values take the field's type.
+        /// A value typed into a condition must read as its field's type: a number, yes/no (true or false), date or text;
+        /// another is refused.
         /// </summary>
-        private void dgvConditions_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        private void dgvConditions_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
         {
-            if (e.RowIndex >= 0 && dgvConditions.Columns[e.ColumnIndex] == colField && dgvConditions.Rows[e.RowIndex].DataBoundItem is SmartCondition condition)
-                condition.Field = _fields.FirstOrDefault(f => f.Id == condition.FieldId);
+            _typedValue = null;
+            if (!dgvConditions.IsCurrentCellInEditMode || (dgvConditions.Columns[e.ColumnIndex] != colValue1 && dgvConditions.Columns[e.ColumnIndex] != colValue2))
+                return;
+
+            string text = e.FormattedValue?.ToString().Trim();
+            SmartCondition condition = (SmartCondition)dgvConditions.Rows[e.RowIndex].DataBoundItem;
+            condition.Field = _fields.FirstOrDefault(f => f.Id == condition.FieldId);
+            SmartFieldDataTypeEnum dataType = condition.Field?.DataType ?? SmartFieldDataTypeEnum.Text;
+            bool valid = true;
+            switch (dataType)
+            {
+                case SmartFieldDataTypeEnum.Number:
+                    valid = decimal.TryParse(text, out decimal number);
+                    _typedValue = number;
+                    break;
+                case SmartFieldDataTypeEnum.Boolean:
+                    valid = bool.TryParse(text, out bool yes);
+                    _typedValue = yes;
+                    break;
+                case SmartFieldDataTypeEnum.Date:
+                    valid = DateTime.TryParse(text, out DateTime date);
+                    _typedValue = date;
+                    break;
+                default:
+                    _typedValue = text;
+                    break;
+            }
+
+            if (!valid && !string.IsNullOrEmpty(text))
+            {
+                e.Cancel = true;
+                Feedback.UIMessage($"'{text}' is not a valid {dataType.ToString().ToLower()} value.", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+            if (!valid)
+                _typedValue = null;
         }
 
         /// <summary>
-        /// A value is typed by its condition's field: a number, yes/no, date or text. A value that does not read as the
-        /// field's type is refused.
+        /// The grid takes the text as it was typed; the condition gets the value of its field's type.
         /// </summary>
-        private void dgvConditions_CellParsing(object sender, DataGridViewCellParsingEventArgs e)
+        private void dgvConditions_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
-            if (dgvConditions.Columns[e.ColumnIndex] != colValue1 && dgvConditions.Columns[e.ColumnIndex] != colValue2)
+            if (_typedValue == null || !(dgvConditions.Rows[e.RowIndex].DataBoundItem is SmartCondition condition))
                 return;
 
-            string text = e.Value?.ToString().Trim();
-            SmartCondition condition = dgvConditions.Rows[e.RowIndex].DataBoundItem as SmartCondition;
-            switch (condition?.Field?.DataType)
-            {
-                case SmartFieldDataTypeEnum.Number when decimal.TryParse(text, out decimal number):
-                    e.Value = number;
-                    break;
-                case SmartFieldDataTypeEnum.Boolean when bool.TryParse(text, out bool yes):
-                    e.Value = yes;
-                    break;
-                case SmartFieldDataTypeEnum.Date when DateTime.TryParse(text, out DateTime date):
-                    e.Value = date;
-                    break;
-                case SmartFieldDataTypeEnum.Text:
-                case null:
-                    e.Value = text;
-                    break;
-                default:
-                    e.Value = null;
-                    Feedback.UIMessage($"'{text}' is not a valid {condition.Field.DataType.ToString().ToLower()} value.", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    break;
-            }
-            e.ParsingApplied = true;
+            if (dgvConditions.Columns[e.ColumnIndex] == colValue1)
+                condition.Value1Bind = _typedValue;
+            else
+                condition.Value2Bind = _typedValue;
+            _typedValue = null;
+        }
+
+        /// <summary>
+        /// Adds a row to the grid of the button, and focuses it.
+        /// </summary>
+        private void cmdAdd_Click(object sender, EventArgs e)
+        {
+            DataGridView grid = sender == cmdAddCondition ? dgvConditions : sender == cmdAddSplit ? dgvSplitOverrides : dgvRateOverrides;
+            BindingSource rows = (BindingSource)grid.DataSource;
+            rows.AddNew();
+            rows.EndEdit();
+            grid.CurrentCell = grid.Rows[grid.Rows.Count - 1].Cells[0];
+        }
+
+        private void cmdRemove_Click(object sender, EventArgs e)
+        {
+            DataGridView grid = sender == cmdRemoveCondition ? dgvConditions : sender == cmdRemoveSplit ? dgvSplitOverrides : dgvRateOverrides;
+            BindingSource rows = (BindingSource)grid.DataSource;
+            if (rows.Current != null)
+                rows.RemoveCurrent();
         }
 
         private void dgv_DataError(object sender, DataGridViewDataErrorEventArgs e)
@@ -184,6 +229,12 @@ namespace Commission_Calculator.Smart
             colSplitPercentage = new DataGridViewTextBoxColumn();
             colRateSalesPerson = new DataGridViewComboBoxColumn();
             colRateTable = new DataGridViewComboBoxColumn();
+            cmdAddCondition = new DevExpress.XtraEditors.SimpleButton();
+            cmdRemoveCondition = new DevExpress.XtraEditors.SimpleButton();
+            cmdAddSplit = new DevExpress.XtraEditors.SimpleButton();
+            cmdRemoveSplit = new DevExpress.XtraEditors.SimpleButton();
+            cmdAddRate = new DevExpress.XtraEditors.SimpleButton();
+            cmdRemoveRate = new DevExpress.XtraEditors.SimpleButton();
             cmdOK = new DevExpress.XtraEditors.SimpleButton();
             cmdCancel = new DevExpress.XtraEditors.SimpleButton();
             ((ISupportInitialize)numEvaluationOrder).BeginInit();
@@ -242,14 +293,16 @@ namespace Commission_Calculator.Smart
             // 
             // dgvConditions
             // 
+            dgvConditions.AllowUserToAddRows = false;
+            dgvConditions.AllowUserToDeleteRows = false;
             dgvConditions.AutoGenerateColumns = false;
             dgvConditions.Columns.AddRange(new DataGridViewColumn[] { colField, colComparison, colValue1, colValue2 });
             dgvConditions.Location = new System.Drawing.Point(12, 114);
             dgvConditions.Name = "dgvConditions";
-            dgvConditions.Size = new System.Drawing.Size(760, 160);
+            dgvConditions.Size = new System.Drawing.Size(670, 160);
             dgvConditions.TabIndex = 3;
-            dgvConditions.CellParsing += dgvConditions_CellParsing;
-            dgvConditions.CellValueChanged += dgvConditions_CellValueChanged;
+            dgvConditions.CellValidating += dgvConditions_CellValidating;
+            dgvConditions.CellEndEdit += dgvConditions_CellEndEdit;
             dgvConditions.DataError += dgv_DataError;
             // 
             // colField
@@ -288,11 +341,13 @@ namespace Commission_Calculator.Smart
             // 
             // dgvSplitOverrides
             // 
+            dgvSplitOverrides.AllowUserToAddRows = false;
+            dgvSplitOverrides.AllowUserToDeleteRows = false;
             dgvSplitOverrides.AutoGenerateColumns = false;
             dgvSplitOverrides.Columns.AddRange(new DataGridViewColumn[] { colSplitSalesPerson, colSplitPercentage });
             dgvSplitOverrides.Location = new System.Drawing.Point(12, 302);
             dgvSplitOverrides.Name = "dgvSplitOverrides";
-            dgvSplitOverrides.Size = new System.Drawing.Size(375, 160);
+            dgvSplitOverrides.Size = new System.Drawing.Size(375, 130);
             dgvSplitOverrides.TabIndex = 4;
             dgvSplitOverrides.DataError += dgv_DataError;
             // 
@@ -318,11 +373,13 @@ namespace Commission_Calculator.Smart
             // 
             // dgvRateOverrides
             // 
+            dgvRateOverrides.AllowUserToAddRows = false;
+            dgvRateOverrides.AllowUserToDeleteRows = false;
             dgvRateOverrides.AutoGenerateColumns = false;
             dgvRateOverrides.Columns.AddRange(new DataGridViewColumn[] { colRateSalesPerson, colRateTable });
             dgvRateOverrides.Location = new System.Drawing.Point(397, 302);
             dgvRateOverrides.Name = "dgvRateOverrides";
-            dgvRateOverrides.Size = new System.Drawing.Size(375, 160);
+            dgvRateOverrides.Size = new System.Drawing.Size(375, 130);
             dgvRateOverrides.TabIndex = 5;
             dgvRateOverrides.DataError += dgv_DataError;
             // 
@@ -339,6 +396,60 @@ namespace Commission_Calculator.Smart
             colRateTable.HeaderText = "Rate Table";
             colRateTable.Name = "colRateTable";
             colRateTable.Width = 160;
+            // 
+            // cmdAddCondition
+            // 
+            cmdAddCondition.Location = new System.Drawing.Point(690, 114);
+            cmdAddCondition.Name = "cmdAddCondition";
+            cmdAddCondition.Size = new System.Drawing.Size(85, 23);
+            cmdAddCondition.TabIndex = 8;
+            cmdAddCondition.Text = "Add";
+            cmdAddCondition.Click += cmdAdd_Click;
+            // 
+            // cmdRemoveCondition
+            // 
+            cmdRemoveCondition.Location = new System.Drawing.Point(690, 143);
+            cmdRemoveCondition.Name = "cmdRemoveCondition";
+            cmdRemoveCondition.Size = new System.Drawing.Size(85, 23);
+            cmdRemoveCondition.TabIndex = 9;
+            cmdRemoveCondition.Text = "Remove";
+            cmdRemoveCondition.Click += cmdRemove_Click;
+            // 
+            // cmdAddSplit
+            // 
+            cmdAddSplit.Location = new System.Drawing.Point(12, 437);
+            cmdAddSplit.Name = "cmdAddSplit";
+            cmdAddSplit.Size = new System.Drawing.Size(85, 23);
+            cmdAddSplit.TabIndex = 10;
+            cmdAddSplit.Text = "Add";
+            cmdAddSplit.Click += cmdAdd_Click;
+            // 
+            // cmdRemoveSplit
+            // 
+            cmdRemoveSplit.Location = new System.Drawing.Point(103, 437);
+            cmdRemoveSplit.Name = "cmdRemoveSplit";
+            cmdRemoveSplit.Size = new System.Drawing.Size(85, 23);
+            cmdRemoveSplit.TabIndex = 11;
+            cmdRemoveSplit.Text = "Remove";
+            cmdRemoveSplit.Click += cmdRemove_Click;
+            // 
+            // cmdAddRate
+            // 
+            cmdAddRate.Location = new System.Drawing.Point(397, 437);
+            cmdAddRate.Name = "cmdAddRate";
+            cmdAddRate.Size = new System.Drawing.Size(85, 23);
+            cmdAddRate.TabIndex = 12;
+            cmdAddRate.Text = "Add";
+            cmdAddRate.Click += cmdAdd_Click;
+            // 
+            // cmdRemoveRate
+            // 
+            cmdRemoveRate.Location = new System.Drawing.Point(488, 437);
+            cmdRemoveRate.Name = "cmdRemoveRate";
+            cmdRemoveRate.Size = new System.Drawing.Size(85, 23);
+            cmdRemoveRate.TabIndex = 13;
+            cmdRemoveRate.Text = "Remove";
+            cmdRemoveRate.Click += cmdRemove_Click;
             // 
             // cmdOK
             // 
@@ -364,6 +475,12 @@ namespace Commission_Calculator.Smart
             ClientSize = new System.Drawing.Size(784, 507);
             Controls.Add(cmdCancel);
             Controls.Add(cmdOK);
+            Controls.Add(cmdRemoveRate);
+            Controls.Add(cmdAddRate);
+            Controls.Add(cmdRemoveSplit);
+            Controls.Add(cmdAddSplit);
+            Controls.Add(cmdRemoveCondition);
+            Controls.Add(cmdAddCondition);
             Controls.Add(dgvRateOverrides);
             Controls.Add(lblRateOverrides);
             Controls.Add(dgvSplitOverrides);

@@ -78,9 +78,9 @@ public class SmartRulesListForm : DevExpress.XtraEditors.XtraForm
             {
                 if (frm.ShowDialog(this) == DialogResult.OK)
                 {
-                    // The new rule is added to the tracked binding list so SaveChanges inserts it
-                    // and the grid shows it.
-                    _rules.Add(frm.Rule);
+                    // The new rule is added to the context with its conditions and overrides, which
+                    // puts it in the tracked binding list the grid shows; SaveChanges inserts them all.
+                    _context.SmartRules.Add(frm.Rule);
                     _context.SaveChanges();
                     // Runs after SaveChanges so that children left without a rule are handled
                     // against the committed state.
