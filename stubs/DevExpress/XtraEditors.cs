@@ -100,10 +100,12 @@ namespace DevExpress.XtraEditors
     /// </summary>
     public class SplitContainerControl : Control, ISupportInitialize
     {
-        private readonly SplitContainer _split = new SplitContainer { Dock = DockStyle.Fill };
+        private readonly SplitContainer _split = new SplitContainer { Dock = DockStyle.Fill, FixedPanel = FixedPanel.Panel1 };
+        private int _splitterPosition;
 
         public SplitContainerControl()
         {
+            _split.SizeChanged += ApplySplitterPosition;
             _split.Panel1.Controls.Add(Panel1);
             _split.Panel2.Controls.Add(Panel2);
             Controls.Add(_split);
@@ -112,10 +114,23 @@ namespace DevExpress.XtraEditors
         public SplitGroupPanel Panel1 { get; } = new SplitGroupPanel();
         public SplitGroupPanel Panel2 { get; } = new SplitGroupPanel();
 
+        /// <summary>
+        /// The width of the first panel; it is kept while the control is too small for it.
+        /// </summary>
         public int SplitterPosition
         {
-            get => _split.SplitterDistance;
-            set => _split.SplitterDistance = value;
+            get => _splitterPosition;
+            set
+            {
+                _splitterPosition = value;
+                ApplySplitterPosition(this, EventArgs.Empty);
+            }
+        }
+
+        private void ApplySplitterPosition(object sender, EventArgs e)
+        {
+            if (_splitterPosition > 0 && _splitterPosition < _split.Width - _split.SplitterWidth)
+                _split.SplitterDistance = _splitterPosition;
         }
 
         public void BeginInit()
