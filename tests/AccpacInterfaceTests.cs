@@ -181,6 +181,18 @@ public class AccpacInterfaceTests
     }
 
     [Fact]
+    public async Task WhenEveryBillIsRefusedTheBatchIsRolledBack()
+    {
+        SetupData setup = Setup(o => { o.DefaultPaymentMethod = PaymentMethodEnum.Bill; o.DefaultLiabilityAccount = "2100"; o.BillNextNumber = 5; });
+        (setup.SalesPersons[0].VendorId, setup.SalesPersons[1].VendorId) = ("V8", "V9");
+        int batches = Company.Rows("AP0020").Count;
+
+        await Company.Interface(January1, January31).CreatePaymentsAsync(Totals(("SP1", 50), ("SP2", 70)), setup.Options, setup.SalesPersons, January31);
+
+        Assert.Equal((batches, 5), (Company.Rows("AP0020").Count, setup.Options.BillNextNumber));
+    }
+
+    [Fact]
     public async Task TimecardsPayEmployeesAndARepostUpdatesTheLine()
     {
         SetupData setup = Setup(o => { o.DefaultPaymentMethod = PaymentMethodEnum.Timecard; o.DefaultEarningCode = "COMM"; });
