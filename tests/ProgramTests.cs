@@ -216,6 +216,21 @@ public class ProgramTests : IDisposable
         grid.EndEdit();
     }
 
+    /// <summary>
+    /// Picks the item shown as this text in the cell's drop-down (none where text is null), then moves to another cell
+    /// of the row, as a user does.
+    /// </summary>
+    private static void Pick(DataGridView grid, int row, string column, string text)
+    {
+        grid.Focus();
+        grid.CurrentCell = grid.Rows[row].Cells[column];
+        grid.BeginEdit(true);
+        ComboBox box = (ComboBox)grid.EditingControl;
+        if (text != null)
+            box.SelectedIndex = box.FindStringExact(text);
+        grid.CurrentCell = grid.Rows[row].Cells.Cast<DataGridViewCell>().First(c => c.Visible && c.OwningColumn.Name != column);
+    }
+
     private static DataGridView Grid(DevExpress.XtraGrid.GridControl grid) => grid.Controls.OfType<DataGridView>().Single();
 
     /// <summary>
@@ -259,23 +274,37 @@ public class ProgramTests : IDisposable
     public void SalesPersonsGetTheirRateTableAndPayment()
     {
         Seed();
+        Ui.Run(() =>
+        {
+            CCContext context = Factory.GetDbContext();
+            if (!context.RateTables.Any(t => t.Description == "Top"))
+                context.RateTables.Add(TestData.Table("Top", (999999, 12)));
+            context.SalesPersons.ToList().ForEach(s => s.RateTable = null);
+            context.SaveChanges();
+        });
         MainForm main = Start();
         SalesPersonsForm form = Open<SalesPersonsForm>(main, "Setup", "SalesPersons");
+        Ui.Messages.Clear();
         string rateTable = Ui.Run(() =>
         {
             DataGridView grid = Ui.Field<DataGridView>(form, "dgv");
-            int row = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["ExternalId"].Value == "SP1").Index;
-            grid.Rows[row].Cells["PaymentMethod"].Value = PaymentMethodEnum.Timecard;
-            Type(grid, row, "EmployeeId", "E7");
-            string shown = (string)grid.Rows[row].Cells["RateTable"].FormattedValue;
+            int Row(string id) => grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["ExternalId"].Value == id).Index;
+            Pick(grid, Row("SP1"), "RateTable", "Top");
+            Pick(grid, Row("SP1"), "PaymentMethod", "Payroll Timecard");
+            Type(grid, Row("SP1"), "EmployeeId", "E7");
+            Pick(grid, Row("SP2"), "RateTable", null);
+            Pick(grid, Row("SP2"), "PaymentMethod", null);
+            string shown = (string)grid.Rows[Row("SP1")].Cells["RateTable"].FormattedValue;
             Ui.Field<Button>(form, "cmdOK").PerformClick();
             return shown;
         });
 
-        Assert.Equal("Std", rateTable);
+        Assert.Equal("Top", rateTable);
+        Assert.Empty(Ui.Messages);
         using CCContext database = Database();
-        SalesPerson saved = database.SalesPersons.Single(s => s.ExternalId == "SP1");
-        Assert.Equal((PaymentMethodEnum.Timecard, "E7"), (saved.PaymentMethod, saved.EmployeeId));
+        int top = database.RateTables.Single(t => t.Description == "Top").Id;
+        Assert.Equal([(top, PaymentMethodEnum.Timecard, "E7"), (null, PaymentMethodEnum.Default, null)],
+            database.SalesPersons.Where(s => s.ExternalId == "SP1" || s.ExternalId == "SP2").OrderBy(s => s.ExternalId).AsEnumerable().Select(s => (s.RateTableId, s.PaymentMethod, s.EmployeeId)));
     }
 
     [Fact]
@@ -284,31 +313,30 @@ public class ProgramTests : IDisposable
         Seed();
         MainForm main = Start();
         CustomersFormNew form = Open<CustomersFormNew>(main, "Setup", "Customers");
+        Ui.Messages.Clear();
         (List<string> refused, string footer) = Ui.Run(() =>
         {
             DataGridView customers = Grid(Ui.Field<DevExpress.XtraGrid.GridControl>(form, "dxgCustomers"));
             DevExpress.XtraGrid.GridControl splitsGrid = Ui.Field<DevExpress.XtraGrid.GridControl>(form, "dxgSalesSplit");
             DataGridView splits = Grid(splitsGrid);
-            CCContext context = Factory.GetDbContext();
-            int sp1 = context.SalesPersons.Single(s => s.ExternalId == "SP1").Id, sp2 = context.SalesPersons.Single(s => s.ExternalId == "SP2").Id;
             customers.CurrentCell = customers.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["colExternalId"].Value == "C2").Cells[0];
             while (splits.Rows.Count > 0)
                 Navigate(splitsGrid, "Remove");
             foreach (decimal percentage in new[] { 60m, 40m })
             {
                 Navigate(splitsGrid, "Append");
-                splits.CurrentRow.Cells["colSalesPerson"].Value = sp1;
+                Pick(splits, splits.CurrentRow.Index, "colSalesPerson", "Ann");
                 Type(splits, splits.CurrentRow.Index, "colSalesSplit", percentage.ToString());
             }
             Ui.Field<DevExpress.XtraEditors.SimpleButton>(form, "cmdOK").PerformClick();
             List<string> messages = Ui.Messages.ToList();
-            splits.Rows[1].Cells["colSalesPerson"].Value = sp2;
+            Pick(splits, 1, "colSalesPerson", "Bob");
             string sum = splitsGrid.Controls.OfType<Label>().Single().Text;
             Ui.Field<DevExpress.XtraEditors.SimpleButton>(form, "cmdOK").PerformClick();
             return (messages, sum);
         });
 
-        Assert.Contains("The following customers have the same sales person assigned multiple times: 'C2-Bolt'", refused);
+        Assert.Equal(["The following customers have the same sales person assigned multiple times: 'C2-Bolt'"], refused);
         Assert.Equal("SUM=100.000000", footer);
         using CCContext database = Database();
         Assert.Equal([("SP1", 60m), ("SP2", 40m)], database.Customers.Include(c => c.SalesSplits).ThenInclude(s => s.SalesPerson).Single(c => c.ExternalId == "C2").SalesSplits
@@ -358,36 +386,37 @@ public class ProgramTests : IDisposable
 
         Ui.Post(() => Ui.Field<DevExpress.XtraEditors.SimpleButton>(list, "cmdAdd").PerformClick());
         SmartRuleEditForm edit = Ui.WaitFor<SmartRuleEditForm>();
+        Ui.Messages.Clear();
         Ui.Run(() =>
         {
-            CCContext context = Factory.GetDbContext();
-            SmartField score = context.SmartFields.Single(f => f.Code == "AROBLO.VALUE.SCORE");
-            SalesPerson sp2 = context.SalesPersons.Single(s => s.ExternalId == "SP2");
-            (edit.txtCode.Text, edit.txtDescription.Text, edit.numEvaluationOrder.Value) = (code, "High scores", 3);
+            (edit.txtCode.Text, edit.txtDescription.Text) = (code, "High scores");
+            // One key press in the box.
+            edit.numEvaluationOrder.Controls.OfType<TextBox>().Single().Text = "3";
             edit.cmdAddCondition.PerformClick();
-            edit.dgvConditions.CurrentRow.Cells["colField"].Value = score.Id;
-            edit.dgvConditions.CurrentRow.Cells["colComparison"].Value = SmartComparisonEnum.Between;
+            Pick(edit.dgvConditions, 0, "colField", "Invoice Optional Fields : Score");
+            Pick(edit.dgvConditions, 0, "colComparison", "Between");
             Type(edit.dgvConditions, 0, "colValue1", "10");
             Type(edit.dgvConditions, 0, "colValue2", "2O");
             Type(edit.dgvConditions, 0, "colValue2", "20");
             edit.cmdAddSplit.PerformClick();
-            edit.dgvSplitOverrides.CurrentRow.Cells["colSplitSalesPerson"].Value = sp2.Id;
+            Pick(edit.dgvSplitOverrides, 0, "colSplitSalesPerson", "Bob");
             Type(edit.dgvSplitOverrides, 0, "colSplitPercentage", "100");
             edit.cmdAddRate.PerformClick();
-            edit.dgvRateOverrides.CurrentRow.Cells["colRateSalesPerson"].Value = sp2;
-            edit.dgvRateOverrides.CurrentRow.Cells["colRateTable"].Value = context.RateTables.Single(t => t.Description == "Std");
+            Pick(edit.dgvRateOverrides, 0, "colRateTable", null);
+            Pick(edit.dgvRateOverrides, 0, "colRateSalesPerson", "Bob");
+            Pick(edit.dgvRateOverrides, 0, "colRateTable", "Std");
             edit.cmdOK.PerformClick();
         });
         Ui.Run(() => { });
 
-        Assert.Contains("'2O' is not a valid number value.", Ui.Messages);
+        Assert.Equal(["'2O' is not a valid number value."], Ui.Messages);
         using CCContext database = Database();
         SmartRule rule = database.SmartRules.Include(r => r.Conditions).ThenInclude(c => c.Field).Include(r => r.SplitOverrides).ThenInclude(o => o.SalesPerson)
-            .Include(r => r.RateOverrides).ThenInclude(o => o.RateTable).Single(r => r.Code == code);
+            .Include(r => r.RateOverrides).ThenInclude(o => o.RateTable).Include(r => r.RateOverrides).ThenInclude(o => o.SalesPerson).Single(r => r.Code == code);
         SmartCondition condition = rule.Conditions.Single();
         Assert.Equal(("High scores", 3, "AROBLO.VALUE.SCORE", SmartComparisonEnum.Between, 10m, 20m), (rule.Description, rule.EvaluationOrder, condition.Field.Code, condition.Comparison, condition.Value1IfNumber.Value, condition.Value2IfNumber.Value));
         Assert.Equal(("SP2", 100m), (rule.SplitOverrides.Single().SalesPerson.ExternalId, rule.SplitOverrides.Single().SplitPercentage));
-        Assert.Equal("Std", rule.RateOverrides.Single().RateTable.Description);
+        Assert.Equal(("SP2", "Std"), (rule.RateOverrides.Single().SalesPerson.ExternalId, rule.RateOverrides.Single().RateTable.Description));
         Assert.Contains(code, Ui.Run(() => Grid(Ui.Field<DevExpress.XtraGrid.GridControl>(list, "dxgSmartRules")).Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["colCode"].Value).ToList()));
     }
 

@@ -237,26 +237,13 @@ namespace DevExpress.XtraEditors.Repository
     /// </summary>
     public class RepositoryItemLookUpEdit : RepositoryItem
     {
-        private object _dataSource;
-
         public DefaultBoolean AllowNullInput { get; set; }
         public ItemCollection<EditorButton> Buttons { get; } = new ItemCollection<EditorButton>();
         public ItemCollection<LookUpColumnInfo> Columns { get; } = new ItemCollection<LookUpColumnInfo>();
         public string DisplayMember { get; set; }
         public string ValueMember { get; set; }
         public string NullText { get; set; }
-
-        public object DataSource
-        {
-            get => _dataSource;
-            set
-            {
-                _dataSource = value;
-                DataSourceChanged?.Invoke(this, EventArgs.Empty);
-            }
-        }
-
-        internal event EventHandler DataSourceChanged;
+        public object DataSource { get; set; }
     }
 }
 

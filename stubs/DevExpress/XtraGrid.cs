@@ -21,9 +21,13 @@ namespace DevExpress.XtraGrid
 
         public GridControl()
         {
-            Grid.DataError += (sender, e) => e.ThrowException = false;
+            // A value the field cannot take stays in the editor, and the cell shows why, as a refused one does.
+            Grid.DataError += (sender, e) =>
+            {
+                e.ThrowException = false;
+                Grid.Rows[e.RowIndex].Cells[e.ColumnIndex].ErrorText = e.Exception.Message;
+            };
             Grid.CellValidating += (sender, e) => View?.RaiseValidatingEditor(e);
-            Grid.CellFormatting += ShowLookUpText;
             Grid.RowsAdded += (sender, e) => UpdateFooter();
             Grid.RowsRemoved += (sender, e) => UpdateFooter();
             Grid.CellValueChanged += (sender, e) => UpdateFooter();
@@ -66,22 +70,6 @@ namespace DevExpress.XtraGrid
                 Footer.Visible = view?.OptionsView.ShowFooter ?? false;
                 Grid.DataSource = value;
                 UpdateFooter();
-            }
-        }
-
-        /// <summary>
-        /// A lookup cell shows its item's display member; Mono's grid would show the value.
-        /// </summary>
-        private void ShowLookUpText(object sender, DataGridViewCellFormattingEventArgs e)
-        {
-            if (e.RowIndex < 0 || e.Value == null || !(Grid.Columns[e.ColumnIndex].Tag is GridColumn { ColumnEdit: RepositoryItemLookUpEdit lookUp }) || !(lookUp.DataSource is System.Collections.IEnumerable items))
-                return;
-
-            object item = items.Cast<object>().FirstOrDefault(i => Equals(TypeDescriptor.GetProperties(i)[lookUp.ValueMember]?.GetValue(i), e.Value));
-            if (item != null)
-            {
-                e.Value = TypeDescriptor.GetProperties(item)[lookUp.DisplayMember]?.GetValue(item);
-                e.FormattingApplied = true;
             }
         }
 
@@ -215,12 +203,8 @@ namespace DevExpress.XtraGrid.Columns
         internal DataGridViewColumn CreateColumn(GridView view)
         {
             DataGridViewColumn column;
-            if (ColumnEdit is RepositoryItemLookUpEdit lookUp)
-            {
-                DataGridViewComboBoxColumn combo = new DataGridViewComboBoxColumn { DisplayMember = lookUp.DisplayMember, ValueMember = lookUp.ValueMember, DataSource = lookUp.DataSource };
-                lookUp.DataSourceChanged += (sender, e) => combo.DataSource = lookUp.DataSource;
-                column = combo;
-            }
+            if (ColumnEdit is RepositoryItemLookUpEdit)
+                column = new DataGridViewComboBoxColumn { CellTemplate = new LookUpCell() };
             else
                 column = new DataGridViewTextBoxColumn();
 
@@ -237,6 +221,55 @@ namespace DevExpress.XtraGrid.Columns
                 column.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
             column.Tag = this;
             return Column = column;
+        }
+    }
+
+    /// <summary>
+    /// A cell of a lookup column: it offers the lookup's list, shows an item by its display member and takes a picked
+    /// name back as its value member. Mono's combo box cell shows the value, and parses the name as a value of the
+    /// field's type.
+    /// </summary>
+    internal class LookUpCell : DataGridViewComboBoxCell
+    {
+        private RepositoryItemLookUpEdit LookUp => (OwningColumn?.Tag as GridColumn)?.ColumnEdit as RepositoryItemLookUpEdit;
+
+        public override object DataSource => LookUp?.DataSource;
+        public override string DisplayMember => LookUp?.DisplayMember;
+        public override string ValueMember => LookUp?.ValueMember;
+
+        private static object Member(object item, string member) => string.IsNullOrEmpty(member) ? item : TypeDescriptor.GetProperties(item)[member].GetValue(item);
+
+        private object Find(string member, object value) => (DataSource as System.Collections.IEnumerable)?.Cast<object>().FirstOrDefault(i => Equals(Member(i, member), value));
+
+        /// <summary>
+        /// The item's name; blank where no item has the value.
+        /// </summary>
+        protected override object GetFormattedValue(object value, int rowIndex, ref DataGridViewCellStyle cellStyle, TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
+        {
+            object item = Find(ValueMember, value);
+            return item == null ? "" : Member(item, DisplayMember)?.ToString();
+        }
+
+        /// <summary>
+        /// The picked item's value; a cell left with nothing picked keeps its value.
+        /// </summary>
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+        {
+            object item = Find(DisplayMember, formattedValue);
+            return item == null ? Value : Member(item, ValueMember);
+        }
+
+        /// <summary>
+        /// The drop-down opens on the cell's item. Mono's selects the list's first item; with no item to select, the
+        /// second -1 clears it.
+        /// </summary>
+        public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
+        {
+            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+            ComboBox box = (ComboBox)DataGridView.EditingControl;
+            int index = box.FindStringExact(initialFormattedValue as string ?? "");
+            box.SelectedIndex = index;
+            box.SelectedIndex = index;
         }
     }
 }

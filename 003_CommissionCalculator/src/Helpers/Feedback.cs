@@ -116,22 +116,52 @@ namespace Helpers
         }
 
         /// <summary>
-        /// Shows a lookup cell by its item's display member. Mono draws the cell's value itself, an Id for instance.
+        /// Gives the grid's drop-down columns cells that show an item by its display member and take a picked name back
+        /// as its value member, as .NET's do; Mono's show the value, and parse the name as a value of the bound
+        /// property's type. Call it before the grid gets its rows: the rows take their cells from the columns then.
         /// </summary>
         public static void ShowLookupNames(this DataGridView grid)
         {
-            grid.CellFormatting += (sender, e) =>
-            {
-                if (e.RowIndex < 0 || e.Value == null || !(grid.Columns[e.ColumnIndex] is DataGridViewComboBoxColumn column) || !(column.DataSource is System.Collections.IEnumerable items))
-                    return;
+            foreach (DataGridViewComboBoxColumn column in grid.Columns.OfType<DataGridViewComboBoxColumn>())
+                column.CellTemplate = new LookupCell { DataSource = column.DataSource, DisplayMember = column.DisplayMember, ValueMember = column.ValueMember, FlatStyle = column.FlatStyle };
+        }
 
-                object item = items.Cast<object>().FirstOrDefault(i => Equals(string.IsNullOrEmpty(column.ValueMember) ? i : TypeDescriptor.GetProperties(i)[column.ValueMember].GetValue(i), e.Value));
-                if (item != null)
-                {
-                    e.Value = TypeDescriptor.GetProperties(item)[column.DisplayMember].GetValue(item);
-                    e.FormattingApplied = true;
-                }
-            };
+        private class LookupCell : DataGridViewComboBoxCell
+        {
+            private static object Member(object item, string member) => string.IsNullOrEmpty(member) ? item : TypeDescriptor.GetProperties(item)[member].GetValue(item);
+
+            private object Find(string member, object value) => (DataSource as System.Collections.IEnumerable)?.Cast<object>().FirstOrDefault(i => Equals(Member(i, member), value));
+
+            /// <summary>
+            /// The item's name; blank where no item has the value.
+            /// </summary>
+            protected override object GetFormattedValue(object value, int rowIndex, ref DataGridViewCellStyle cellStyle, TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
+            {
+                object item = Find(ValueMember, value);
+                return item == null ? "" : Member(item, DisplayMember)?.ToString();
+            }
+
+            /// <summary>
+            /// The picked item's value; a cell left with nothing picked keeps its value.
+            /// </summary>
+            public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+            {
+                object item = Find(DisplayMember, formattedValue);
+                return item == null ? Value : Member(item, ValueMember);
+            }
+
+            /// <summary>
+            /// The drop-down opens on the cell's item. Mono's selects the list's first item; with no item to select, the
+            /// second -1 clears it.
+            /// </summary>
+            public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
+            {
+                base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+                ComboBox box = (ComboBox)DataGridView.EditingControl;
+                int index = box.FindStringExact(initialFormattedValue as string ?? "");
+                box.SelectedIndex = index;
+                box.SelectedIndex = index;
+            }
         }
     }
 }

@@ -37,11 +37,6 @@ namespace Commission_Calculator.Setup
             {
                 _context = Factory.GetDbContext();
                 _rateTables = _context.RateTables.OrderBy(t => t.Description).ToList();
-                // Must be set before DataSource, or the grid adds a column for every property of
-                // the bound items alongside the designer columns.
-                dgv.AutoGenerateColumns = false;
-                dgv.DataSource = _context.GetSalesPersonsBindingList();
-
                 // Each row's RateTableId must match an Id in this list. A value not in the list
                 // raises DataError.
                 var c = (DataGridViewComboBoxColumn)dgv.Columns["RateTable"]!;
@@ -57,6 +52,11 @@ namespace Commission_Calculator.Setup
                 d.DisplayMember = "Name";
                 d.ValueMember = "Value";
                 dgv.ShowLookupNames();
+
+                // Must be set before DataSource, or the grid adds a column for every property of
+                // the bound items alongside the designer columns.
+                dgv.AutoGenerateColumns = false;
+                dgv.DataSource = _context.GetSalesPersonsBindingList();
             }
             catch (Exception ex)
             {
@@ -116,7 +116,7 @@ namespace Commission_Calculator.Setup
 
         private void dgv_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
         {
-            Debug.Print(e.FormattedValue!.ToString());
+            Debug.Print(e.FormattedValue?.ToString());
             
         }
 

@@ -28,7 +28,7 @@ namespace Commission_Calculator.Smart
         private DevExpress.XtraEditors.LabelControl lblRateOverrides;
         internal TextBox txtCode;
         internal TextBox txtDescription;
-        internal NumericUpDown numEvaluationOrder;
+        internal NumberBox numEvaluationOrder;
         internal DataGridView dgvConditions;
         internal DataGridView dgvSplitOverrides;
         internal DataGridView dgvRateOverrides;
@@ -207,6 +207,23 @@ namespace Commission_Calculator.Smart
             }
         }
 
+        /// <summary>
+        /// Takes the typed number when its value is read, as .NET's box does; Mono's box misses a number typed as its
+        /// first change.
+        /// </summary>
+        internal class NumberBox : NumericUpDown
+        {
+            public new decimal Value
+            {
+                get
+                {
+                    ValidateEditText();
+                    return base.Value;
+                }
+                set => base.Value = value;
+            }
+        }
+
         private void InitializeComponent()
         {
             lblCode = new DevExpress.XtraEditors.LabelControl();
@@ -217,7 +234,7 @@ namespace Commission_Calculator.Smart
             lblRateOverrides = new DevExpress.XtraEditors.LabelControl();
             txtCode = new TextBox();
             txtDescription = new TextBox();
-            numEvaluationOrder = new NumericUpDown();
+            numEvaluationOrder = new NumberBox();
             dgvConditions = new DataGridView();
             dgvSplitOverrides = new DataGridView();
             dgvRateOverrides = new DataGridView();
