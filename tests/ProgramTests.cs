@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Windows.Forms;
 using Commission_Calculator.Calculations;
 using Commission_Calculator.License;
@@ -238,36 +239,99 @@ public class ProgramTests : IDisposable
     /// </summary>
     private static void Navigate(DevExpress.XtraGrid.GridControl grid, string button) => grid.Controls.OfType<ToolStrip>().Single().Items[button].PerformClick();
 
+    /// <summary>
+    /// Runs the steps with the program on a new database of its own that holds only the options, then gives it its
+    /// own back.
+    /// </summary>
+    private static void OnNewDatabase(Action steps)
+    {
+        FieldInfo shared = typeof(Factory).GetField("_context", BindingFlags.NonPublic | BindingFlags.Static);
+        object context = shared.GetValue(null);
+        AppConfig.Config.SqlDatabase = "NewDatabase";
+        AppConfig.Config.Save();
+        File.Delete(Path.Combine(Path.GetDirectoryName(typeof(ProgramTests).Assembly.Location), "NewDatabase.sqlite"));
+        shared.SetValue(null, null);
+        try
+        {
+            Ui.Run(() =>
+            {
+                Factory.GetDbContext().Options.Add(new Options());
+                Factory.GetDbContext().SaveChanges();
+            });
+            steps();
+        }
+        finally
+        {
+            shared.SetValue(null, context);
+            Ui.Configure();
+        }
+    }
+
+    [Fact]
+    public void RateTablesAreAddedOnANewDatabase()
+    {
+        OnNewDatabase(() =>
+        {
+            MainForm main = Start();
+            RateTablesFormNew form = Open<RateTablesFormNew>(main, "Setup", "RateTables");
+            (bool, string, bool) appended = Ui.Run(() =>
+            {
+                DevExpress.XtraGrid.GridControl tablesGrid = Ui.Field<DevExpress.XtraGrid.GridControl>(form, "dxgRateTables"), detailsGrid = Ui.Field<DevExpress.XtraGrid.GridControl>(form, "dxgRateTableDetails");
+                DataGridView tables = Grid(tablesGrid), details = Grid(detailsGrid);
+                Navigate(tablesGrid, "Append");
+                Type(tables, 0, "colRateTableName", "Gold");
+                Navigate(detailsGrid, "Append");
+                // The navigators' buttons are as high as their text.
+                bool shown = new[] { tablesGrid, detailsGrid }.SelectMany(g => g.Controls.OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>()).All(i => i.Height >= i.Font.Height);
+                (bool, string, bool) focus = (details.Focused, details.CurrentCell.OwningColumn.Name, shown);
+                Type(details, 0, "colRangeTo", "2000");
+                Type(details, 0, "colPercentage", "4");
+                Navigate(detailsGrid, "Append");
+                Type(details, 1, "colRangeTo", "999999");
+                Type(details, 1, "colPercentage", "8");
+                Ui.Field<DevExpress.XtraEditors.SimpleButton>(form, "cmdOK").PerformClick();
+                return focus;
+            });
+
+            Assert.Equal((true, "colRangeTo", true), appended);
+            using CCContext database = Database();
+            Assert.Equal([(2000m, 4m), (999999m, 8m)], database.RateTables.Include(t => t.Details).Single(t => t.Description == "Gold").Details.OrderBy(d => d.UpTo).Select(d => (d.UpTo, d.Rate)));
+        });
+    }
+
     [Fact]
     public void RateTablesAreEditedWithRangesInOrder()
     {
         Seed();
         MainForm main = Start();
         RateTablesFormNew form = Open<RateTablesFormNew>(main, "Setup", "RateTables");
-        string error = Ui.Run(() =>
+        (string error, int stdRanges) = Ui.Run(() =>
         {
             DevExpress.XtraGrid.GridControl tablesGrid = Ui.Field<DevExpress.XtraGrid.GridControl>(form, "dxgRateTables"), detailsGrid = Ui.Field<DevExpress.XtraGrid.GridControl>(form, "dxgRateTableDetails");
             DataGridView tables = Grid(tablesGrid), details = Grid(detailsGrid);
             Navigate(tablesGrid, "Append");
             Type(tables, tables.CurrentCell.RowIndex, "colRateTableName", "Gold");
-            Navigate(detailsGrid, "Append");
-            Type(details, 0, "colRangeTo", "2000");
-            Type(details, 0, "colPercentage", "4");
-            Navigate(detailsGrid, "Append");
-            Assert.Equal("colRangeTo", details.CurrentCell.OwningColumn.Name);
+            foreach ((int row, string upTo, string rate) in new[] { (0, "2000", "4"), (1, "5000", "6"), (2, "999999", "8") })
+            {
+                Navigate(detailsGrid, "Append");
+                Type(details, row, "colRangeTo", upTo);
+                Type(details, row, "colPercentage", rate);
+            }
             Assert.Equal(2000.01m, ((RateTableDetail)details.Rows[1].DataBoundItem).From);
-            Type(details, 1, "colRangeTo", "999999");
-            Type(details, 1, "colPercentage", "8");
             Type(details, 1, "colRangeTo", "1500");
             string text = details.Rows[1].Cells["colRangeTo"].ErrorText;
             details.CancelEdit();
+            // From the third range, to a table of two ranges.
+            details.CurrentCell = details.Rows[2].Cells["colRangeTo"];
+            tables.CurrentCell = tables.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["colRateTableName"].Value == "Std").Cells[0];
+            int shown = details.Rows.Count;
             Ui.Field<DevExpress.XtraEditors.SimpleButton>(form, "cmdOK").PerformClick();
-            return text;
+            return (text, shown);
         });
 
-        Assert.Equal("Values in the ranges must be arranged in ascending order.", error);
+        Assert.Equal(("Values in the ranges must be arranged in ascending order.", 2), (error, stdRanges));
         using CCContext database = Database();
-        Assert.Equal([(2000m, 4m), (999999m, 8m)], database.RateTables.Include(t => t.Details).Single(t => t.Description == "Gold").Details.OrderBy(d => d.UpTo).Select(d => (d.UpTo, d.Rate)));
+        Assert.Equal([(2000m, 4m), (5000m, 6m), (999999m, 8m)], database.RateTables.Include(t => t.Details).Single(t => t.Description == "Gold").Details.OrderBy(d => d.UpTo).Select(d => (d.UpTo, d.Rate)));
     }
 
     [Fact]

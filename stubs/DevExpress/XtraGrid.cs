@@ -1,7 +1,7 @@
 // Stand-in for the DevExpress WinForms grid (see README): a GridControl shows its main GridView's columns in a plain
 // DataGridView bound to the grid's data source, with a footer for column sums. Where the view is editable and the
 // embedded navigator is on, the navigator's Append and Remove buttons add and delete rows; an edited value goes
-// through ValidatingEditor first.
+// through ValidatingEditor first. A lookup column shows and takes its items by their display member.
 using System.ComponentModel;
 using System.Windows.Forms;
 using DevExpress.Utils;
@@ -40,8 +40,16 @@ namespace DevExpress.XtraGrid
         }
 
         internal DataGridView Grid { get; } = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false, AllowUserToAddRows = false, AllowUserToDeleteRows = false };
-        internal ToolStrip Navigator { get; } = new ToolStrip { Dock = DockStyle.Bottom, GripStyle = ToolStripGripStyle.Hidden, Visible = false };
+        internal ToolStrip Navigator { get; } = new NavigatorStrip { Dock = DockStyle.Bottom, GripStyle = ToolStripGripStyle.Hidden, Visible = false };
         internal Label Footer { get; } = new Label { Dock = DockStyle.Bottom, Visible = false, TextAlign = System.Drawing.ContentAlignment.MiddleRight };
+
+        /// <summary>
+        /// The navigator keeps its height when its form is scaled, as its buttons keep their font.
+        /// </summary>
+        private class NavigatorStrip : ToolStrip
+        {
+            protected override void ScaleControl(System.Drawing.SizeF factor, BoundsSpecified specified) => base.ScaleControl(new System.Drawing.SizeF(factor.Width, 1), specified);
+        }
 
         public BaseView MainView { get; set; }
         public ItemCollection<BaseView> ViewCollection { get; } = new ItemCollection<BaseView>();
@@ -68,15 +76,31 @@ namespace DevExpress.XtraGrid
                 foreach (GridColumn column in view?.Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex) ?? Enumerable.Empty<GridColumn>())
                     Grid.Columns.Add(column.CreateColumn(view));
                 Footer.Visible = view?.OptionsView.ShowFooter ?? false;
-                Grid.DataSource = value;
+                Grid.DataSource = value is BindingSource detail && detail.DataMember.Length > 0 ? Follow(detail) : value;
                 UpdateFooter();
             }
+        }
+
+        /// <summary>
+        /// A detail list (a binding source over a member of its master's current row) is shown through a binding source
+        /// of the grid's own over each list its master hands it. Mono's detail source keeps its position when it takes
+        /// the next list, which may have fewer rows, and its grid keeps the fields of the list it had while the master
+        /// had no rows; the grid would fail on the one and leave its cells unbound with the other.
+        /// </summary>
+        private BindingSource Follow(BindingSource detail)
+        {
+            detail.ListChanged += (sender, e) =>
+            {
+                if (Grid.DataSource is BindingSource rows && rows.List != detail.List)
+                    Grid.DataSource = new BindingSource(detail.List, "");
+            };
+            return new BindingSource(detail.List, "");
         }
 
         private CurrencyManager Manager => (CurrencyManager)Grid.BindingContext[Grid.DataSource, Grid.DataMember];
 
         /// <summary>
-        /// Adds an item to the list, focuses its row and raises InitNewRow for it.
+        /// Adds an item to the list, focuses its first editable cell and raises InitNewRow for it.
         /// </summary>
         private void Append()
         {
@@ -89,7 +113,8 @@ namespace DevExpress.XtraGrid
             while (list is BindingSource source)
                 list = source.List;
             (list as ICancelAddNew)?.EndNew(row);
-            Grid.CurrentCell = Grid.Rows[row].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            Grid.Focus();
+            Grid.CurrentCell = Grid.Rows[row].Cells.Cast<DataGridViewCell>().First(c => c.Visible && !c.ReadOnly);
             View?.RaiseInitNewRow(row);
         }
 
