@@ -245,24 +245,21 @@ public class ProgramTests : IDisposable
     /// </summary>
     private static void OnNewDatabase(Action steps)
     {
-        FieldInfo shared = typeof(Factory).GetField("_context", BindingFlags.NonPublic | BindingFlags.Static);
-        object context = shared.GetValue(null);
         AppConfig.Config.SqlDatabase = "NewDatabase";
         AppConfig.Config.Save();
         File.Delete(Path.Combine(Path.GetDirectoryName(typeof(ProgramTests).Assembly.Location), "NewDatabase.sqlite"));
-        shared.SetValue(null, null);
         try
         {
             Ui.Run(() =>
             {
-                Factory.GetDbContext().Options.Add(new Options());
-                Factory.GetDbContext().SaveChanges();
+                CCContext context = Factory.GetDbContext();
+                context.Options.Add(new Options());
+                context.SaveChanges();
             });
             steps();
         }
         finally
         {
-            shared.SetValue(null, context);
             Ui.Configure();
         }
     }
@@ -343,7 +340,7 @@ public class ProgramTests : IDisposable
             CCContext context = Factory.GetDbContext();
             if (!context.RateTables.Any(t => t.Description == "Top"))
                 context.RateTables.Add(TestData.Table("Top", (999999, 12)));
-            context.SalesPersons.ToList().ForEach(s => s.RateTable = null);
+            context.SalesPersons.ToList().ForEach(s => s.RateTableId = null);
             context.SaveChanges();
         });
         MainForm main = Start();
@@ -405,6 +402,53 @@ public class ProgramTests : IDisposable
         using CCContext database = Database();
         Assert.Equal([("SP1", 60m), ("SP2", 40m)], database.Customers.Include(c => c.SalesSplits).ThenInclude(s => s.SalesPerson).Single(c => c.ExternalId == "C2").SalesSplits
             .OrderBy(s => s.SalesPerson.ExternalId).Select(s => (s.SalesPerson.ExternalId, s.SplitPercentage)));
+    }
+
+    [Fact]
+    public void CancelledEditsAreNotShownAgain()
+    {
+        Seed();
+        MainForm main = Start();
+        int Splits(CustomersFormNew form) => Ui.Run(() =>
+        {
+            DataGridView customers = Grid(Ui.Field<DevExpress.XtraGrid.GridControl>(form, "dxgCustomers"));
+            customers.CurrentCell = customers.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["colExternalId"].Value == "C1").Cells[0];
+            return Grid(Ui.Field<DevExpress.XtraGrid.GridControl>(form, "dxgSalesSplit")).Rows.Count;
+        });
+        CustomersFormNew customers = Open<CustomersFormNew>(main, "Setup", "Customers");
+        int before = Splits(customers);
+        Ui.Run(() =>
+        {
+            Navigate(Ui.Field<DevExpress.XtraGrid.GridControl>(customers, "dxgSalesSplit"), "Append");
+            Navigate(Ui.Field<DevExpress.XtraGrid.GridControl>(customers, "dxgSalesSplit"), "Append");
+            Ui.Field<DevExpress.XtraEditors.SimpleButton>(customers, "cmdCancel").PerformClick();
+        });
+        int shown = Splits(Open<CustomersFormNew>(main, "Setup", "Customers"));
+
+        // A rate override added to a rule, then cancelled.
+        string code = "C" + DateTime.Now.Ticks % 100000;
+        Ui.Run(() =>
+        {
+            CCContext context = Factory.GetDbContext();
+            context.SmartRules.Add(new SmartRule { Code = code, Description = "Cancelled" });
+            context.SaveChanges();
+        });
+        SmartRulesListForm list = Open<SmartRulesListForm>(main, "Smart Rules", "SmartRules");
+        DataGridViewRow Rule() => Grid(Ui.Field<DevExpress.XtraGrid.GridControl>(list, "dxgSmartRules")).Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["colCode"].Value == code);
+        Ui.Run(() => Rule().DataGridView.CurrentCell = Rule().Cells[0]);
+        Ui.Post(() => Ui.Field<DevExpress.XtraEditors.SimpleButton>(list, "cmdEdit").PerformClick());
+        SmartRuleEditForm edit = Ui.WaitFor<SmartRuleEditForm>();
+        Ui.Run(() =>
+        {
+            edit.cmdAddRate.PerformClick();
+            Pick(edit.dgvRateOverrides, 0, "colRateSalesPerson", "Bob");
+            Ui.Field<DevExpress.XtraEditors.SimpleButton>(edit, "cmdCancel").PerformClick();
+        });
+        Ui.Until(() => edit.IsDisposed);
+
+        using CCContext database = Database();
+        Assert.Equal((before, before), (shown, database.Customers.Include(c => c.SalesSplits).Single(c => c.ExternalId == "C1").SalesSplits.Count));
+        Assert.Equal(0, Ui.Run(() => Rule().Cells["colRateOverridesCount"].Value));
     }
 
     /// <summary>

@@ -70,14 +70,23 @@ internal static class Ui
     /// </summary>
     public static T WaitFor<T>() where T : Form
     {
+        T form = null;
+        Until(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible)) != null);
+        return form;
+    }
+
+    /// <summary>
+    /// Waits until the condition holds on the windows' thread, as after a dialog's button its caller's work has run.
+    /// </summary>
+    public static void Until(Func<bool> condition)
+    {
         for (int i = 0; i < 600; i++)
         {
-            T form = Run(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible));
-            if (form != null)
-                return form;
+            if (Run(condition))
+                return;
             Thread.Sleep(50);
         }
-        throw new TimeoutException(typeof(T).Name + " did not open.");
+        throw new TimeoutException("The program did not finish its work.");
     }
 
     /// <summary>

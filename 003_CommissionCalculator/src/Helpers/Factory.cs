@@ -10,13 +10,13 @@ using ReportEngineInterface;
 namespace Helpers
 {
     /// <summary>
-    /// Creates the program's shared parts: one instance of each screen while it is open, the one database context the
-    /// open screens share, and the plug-ins that AppConfig names.
+    /// Creates the program's shared parts: one instance of each screen while it is open, a database context for each
+    /// screen, and the plug-ins that AppConfig names.
     /// </summary>
     public static class Factory
     {
         private static readonly Dictionary<Type, Form> Forms = new Dictionary<Type, Form>();
-        private static CCContext _context;
+        private static string _migrated;
 
         /// <summary>
         /// The open screen of this type, or a new one.
@@ -38,17 +38,19 @@ namespace Helpers
         }
 
         /// <summary>
-        /// The context the screens share, migrated when it is first made.
+        /// A new context for a screen, so that what one screen leaves unsaved is not seen by another; each database is
+        /// migrated when the first context on it is made.
         /// </summary>
         public static CCContext GetDbContext()
         {
-            if (_context == null)
+            CCContext context = new CCContext();
+            string database = context.Database.GetDbConnection().ConnectionString;
+            if (_migrated != database)
             {
-                CCContext context = new CCContext();
                 context.Database.Migrate();
-                _context = context;
+                _migrated = database;
             }
-            return _context;
+            return context;
         }
 
         /// <summary>

@@ -261,8 +261,6 @@ namespace Commission_Calculator.Calculations
 
         private void CalculationsListForm_FormClosed(object sender, FormClosedEventArgs e)
         {
-            // The grids let go of the context's list, which outlives this screen.
-            dgvCalculations.DataSource = dgvTotals.DataSource = null;
             this.DisposeForm();
         }
 

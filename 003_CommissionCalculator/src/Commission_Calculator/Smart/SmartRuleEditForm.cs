@@ -12,7 +12,8 @@ namespace Commission_Calculator.Smart
 {
     /// <summary>
     /// Edits a smart rule: its conditions on the selected smart fields, and the sales split and rate table it sets for
-    /// the documents that meet them. Without a Rule it makes a new one.
+    /// the documents that meet them. Without a Rule it makes a new one. It works on the context of the list that opens it,
+    /// which saves the rule.
     /// </summary>
     public class SmartRuleEditForm : DevExpress.XtraEditors.XtraForm
     {
@@ -49,8 +50,9 @@ namespace Commission_Calculator.Smart
         internal DevExpress.XtraEditors.SimpleButton cmdOK;
         private DevExpress.XtraEditors.SimpleButton cmdCancel;
 
-        public SmartRuleEditForm()
+        public SmartRuleEditForm(CCContext context)
         {
+            _context = context;
             InitializeComponent();
         }
 
@@ -60,7 +62,6 @@ namespace Commission_Calculator.Smart
         {
             try
             {
-                _context = Factory.GetDbContext();
                 Rule ??= new SmartRule();
 
                 txtCode.Text = Rule.Code;

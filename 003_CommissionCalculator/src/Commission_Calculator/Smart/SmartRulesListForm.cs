@@ -74,7 +74,7 @@ public class SmartRulesListForm : DevExpress.XtraEditors.XtraForm
     {
         try
         {
-            using (var frm = new SmartRuleEditForm())
+            using (var frm = new SmartRuleEditForm(_context))
             {
                 if (frm.ShowDialog(this) == DialogResult.OK)
                 {
@@ -109,7 +109,7 @@ public class SmartRulesListForm : DevExpress.XtraEditors.XtraForm
                 return;
             }
 
-            using (var frm = new SmartRuleEditForm())
+            using (var frm = new SmartRuleEditForm(_context))
             {
                 // The dialog edits the tracked entity from _rules directly, so changes show in the
                 // grid before OK or Cancel is chosen.
@@ -125,6 +125,8 @@ public class SmartRulesListForm : DevExpress.XtraEditors.XtraForm
                     // conditions and overrides, so a later SaveChanges elsewhere does not persist
                     // them.
                     _context.RollBack<SmartRule, SmartCondition, SmartOverrideRate, SmartOverrideSplit>();
+                    // Rows added in the dialog stay in the rule's lists after the rollback, so the rules are read again.
+                    SmartRulesListForm_Load(this, EventArgs.Empty);
                 }
             }
         }
