@@ -179,6 +179,26 @@ public class ProgramTests : IDisposable
         Assert.Contains("2 customers and 2 sales persons read;", Ui.Run(() => form.txtLog.Text));
     }
 
+    [Fact]
+    public void ARefusedSageLoginIsNotKept()
+    {
+        MainForm main = Start();
+        typeof(AccpacInterface.Factory).GetField("_accpac", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        SynchronizeForm form = Open<SynchronizeForm>(main, "Setup", "Synchronize");
+        DevExpress.XtraEditors.SimpleButton synchronize = Ui.Field<DevExpress.XtraEditors.SimpleButton>(form, "cmdSynchronize");
+        Ui.Messages.Clear();
+
+        foreach (string company in new[] { "NOSUCH", Company.Id })
+        {
+            AppConfig.Config.AccpacCompany = company;
+            Ui.Run(() => synchronize.PerformClick());
+            Ui.Until(() => synchronize.Enabled);
+        }
+
+        Assert.Equal(["Invalid signon information for company 'NOSUCH'."], Ui.Messages.Select(m => m.Trim()));
+        Assert.Contains("2 customers and 2 sales persons read;", Ui.Run(() => form.txtLog.Text));
+    }
+
     /// <summary>
     /// Options paid by invoice date and by bill, the rate table Std, the customers and the sales persons paid by bill
     /// from their vendors, whatever other tests made of them.

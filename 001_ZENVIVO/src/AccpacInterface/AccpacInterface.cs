@@ -94,7 +94,7 @@ namespace AccpacInterface
 
             try
             {
-                General.ProvideFeedback("Getting the number of customers...", false, TraceEventType.Information);
+                General.ProvideFeedback("Getting the number of salespersons...", false, TraceEventType.Information);
                 dynamic recordCount = await GetScalarValueAsync("select COUNT(CODESLSP) NUMSLSP from ARSAP");
                 if (recordCount == 0)
                     return salesPersons;

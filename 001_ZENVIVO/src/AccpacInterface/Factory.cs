@@ -29,8 +29,10 @@ namespace AccpacInterface
       // A null ConnectionJson makes this throw; a JSON "null" gives a null object and the next
       // call fails.
       AccpacLoginInformation LoginInformation = JsonConvert.DeserializeObject<AccpacLoginInformation>(ConnectionJson);
-      _accpac = new AccpacConnection();
-      _accpac.OpenSessionWithLogin(LoginInformation.User, LoginInformation.Password, LoginInformation.Company, LoginInformation.SessionDate);
+      // Kept only once the login has succeeded, so a refused login is tried again on the next call.
+      AccpacConnection accpac = new AccpacConnection();
+      accpac.OpenSessionWithLogin(LoginInformation.User, LoginInformation.Password, LoginInformation.Company, LoginInformation.SessionDate);
+      _accpac = accpac;
       return _accpac;
     }
   }
