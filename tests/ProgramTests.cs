@@ -577,6 +577,23 @@ public class ProgramTests : IDisposable
     }
 
     [Fact]
+    public void ANewCalculationShowsItsTotalsAtOnce()
+    {
+        Seed();
+        Ui.Run(() =>
+        {
+            CCContext context = Factory.GetDbContext();
+            context.Calculations.RemoveRange(context.Calculations);
+            context.SaveChanges();
+        });
+        MainForm main = Start();
+        CalculationsListForm form = Open<CalculationsListForm>(main, "Commissions", "CalculationsList");
+
+        Calculation calculation = NewCalculation(form);
+        Assert.Equal(calculation.Totals.Select(t => t.SalesPersonExternalId), Ui.Run(() => form.dgvTotals.Rows.Cast<DataGridViewRow>().Select(r => ((CalculationTotal)r.DataBoundItem).SalesPersonExternalId).ToList()));
+    }
+
+    [Fact]
     public void ACalculationIsReportedToAWorkbook()
     {
         Seed();
@@ -624,6 +641,28 @@ public class ProgramTests : IDisposable
             Assert.False(database.Calculations.Any(c => c.Id == calculation.Id));
             Assert.False(database.CalculationTotals.Any(t => t.CalculationId == calculation.Id));
         }
+    }
+
+    [Fact]
+    public void ACalculationWhoseBillsAreAllRefusedKeepsItsStatus()
+    {
+        Seed();
+        Ui.Run(() =>
+        {
+            CCContext context = Factory.GetDbContext();
+            context.SalesPersons.ToList().ForEach(s => s.VendorId = "NOSUCH");
+            context.SaveChanges();
+        });
+        MainForm main = Start();
+        CalculationsListForm form = Open<CalculationsListForm>(main, "Commissions", "CalculationsList");
+        Calculation calculation = NewCalculation(form);
+
+        Ui.Wait(() => form.PostAsync(calculation, new DateTime(2026, 2, 5)));
+
+        using CCContext database = Database();
+        Calculation saved = database.Calculations.Include(c => c.Totals).Single(c => c.Id == calculation.Id);
+        Assert.Equal(CalculationStatusEnum.Draft, saved.Status);
+        Assert.All(saved.Totals, t => Assert.Equal(PostingStatusEnum.Error, t.PostingStatus));
     }
 
     [Fact]

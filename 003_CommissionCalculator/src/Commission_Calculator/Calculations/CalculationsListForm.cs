@@ -63,8 +63,13 @@ namespace Commission_Calculator.Calculations
                 _calculations = _context.Calculations.Local.ToBindingList();
 
                 BindingSource calculations = new BindingSource { DataSource = _calculations };
+                // The current calculation's totals. When the first calculation is added, Mono raises only PositionChanged,
+                // which a detail source does not follow.
+                EventHandler showTotals = (o, args) => dgvTotals.DataSource = (calculations.Current as Calculation)?.Totals;
+                calculations.CurrentChanged += showTotals;
+                calculations.PositionChanged += showTotals;
                 dgvCalculations.DataSource = calculations;
-                dgvTotals.DataSource = new BindingSource { DataSource = calculations, DataMember = "Totals" };
+                showTotals(this, EventArgs.Empty);
             }
             catch (Exception ex)
             {
@@ -212,7 +217,8 @@ namespace Commission_Calculator.Calculations
 
         /// <summary>
         /// Pays the totals not posted yet; the ones paid now are stamped, and the calculation is Posted once every total
-        /// is, else Partially Posted. The calculation is saved with the bill numbers the payments took.
+        /// is, Partially Posted when some are, and keeps its status when none is. The calculation is saved with the bill
+        /// numbers the payments took.
         /// </summary>
         internal async Task PostAsync(Calculation calculation, DateTime paymentDate)
         {
@@ -227,7 +233,8 @@ namespace Commission_Calculator.Calculations
                 total.PostedOnUtc = DateTime.UtcNow;
                 total.ErpDocumentDate = paymentDate;
             }
-            calculation.Status = calculation.Totals.All(t => t.PostingStatus == PostingStatusEnum.Success) ? CalculationStatusEnum.Posted : CalculationStatusEnum.PartiallyPosted;
+            if (calculation.Totals.Any(t => t.PostingStatus == PostingStatusEnum.Success))
+                calculation.Status = calculation.Totals.All(t => t.PostingStatus == PostingStatusEnum.Success) ? CalculationStatusEnum.Posted : CalculationStatusEnum.PartiallyPosted;
             _context.SaveChanges();
         }
 
