@@ -83,6 +83,7 @@ public class ProgramTests : IDisposable
     {
         LicenseHelper.CreateEvaluationLicense();
         LicenseHelper.License.SetComponentValue("ExpirationDate", DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
+        LicenseHelper.License.Seal();
         LicenseHelper.SaveLicense();
 
         MainForm main = Start(newLicense: false);
@@ -98,6 +99,32 @@ public class ProgramTests : IDisposable
         Assert.Equal(["The license is either invalid or expired. Please enter a valid license in the Settings menu."], Ui.Messages);
         Assert.Equal(["Setup", "Smart Rules", "Commissions"], Ui.Run(() => Ui.Field<ListView>(main, "lvwMain").Items.Cast<ListViewItem>().Select(i => i.Text).ToList()));
         Assert.Equal("Unknown", Ui.Run(() => Ui.Field<ToolStripStatusLabel>(main, "toolStripLicensedTo").Text));
+    }
+
+    [Fact]
+    public void AnEditedOrDamagedLicenseFileIsInvalid()
+    {
+        Start();
+        string saved = File.ReadAllText(LicenseFile);
+        string edited = saved.Replace(DateTime.Today.AddDays(30).ToString("yyyy-MM-dd"), DateTime.Today.AddDays(1478).ToString("yyyy-MM-dd"));
+        Assert.NotEqual(saved, edited);
+
+        foreach (string text in new[] { edited, saved.Substring(0, saved.Length / 2) })
+        {
+            File.WriteAllText(LicenseFile, text);
+            LicenseHelper.License = null;
+            Ui.Messages.Clear();
+            MainForm main = Start(newLicense: false);
+            Ui.Run(() =>
+            {
+                ListView icons = Ui.Field<ListView>(main, "lvwMain");
+                icons.Items["Setup"].Selected = true;
+                Ui.Call(main, "lvwMain_DoubleClick", icons, EventArgs.Empty);
+            });
+
+            Assert.Equal(ZENVIVO.Licensing.LicenseStatusEnum.Invalid, LicenseHelper.License.Status);
+            Assert.Equal(["Activation Code is invalid. Please contact your business partner for a new license.", "The license is either invalid or expired. Please enter a valid license in the Settings menu."], Ui.Messages);
+        }
     }
 
     [Fact]

@@ -41,9 +41,17 @@ namespace Commission_Calculator.License
 
         public static void LoadLicense()
         {
-            using (FileStream stream = File.OpenRead(LicenseFile))
+            try
             {
-                License = (ZENVIVO.Licensing.License)new XmlSerializer(typeof(ZENVIVO.Licensing.License)).Deserialize(stream);
+                using (FileStream stream = File.OpenRead(LicenseFile))
+                {
+                    License = (ZENVIVO.Licensing.License)new XmlSerializer(typeof(ZENVIVO.Licensing.License)).Deserialize(stream);
+                }
+            }
+            catch (InvalidOperationException)
+            {
+                // A damaged file holds no licence, which is invalid.
+                License = new ZENVIVO.Licensing.License();
             }
         }
 
@@ -56,7 +64,7 @@ namespace Commission_Calculator.License
         }
 
         /// <summary>
-        /// A licence of the higher edition that expires 30 days from today.
+        /// A licence of the higher edition that expires 30 days from today, sealed with its check value.
         /// </summary>
         public static void CreateEvaluationLicense()
         {
@@ -67,6 +75,7 @@ namespace Commission_Calculator.License
             License.SetComponentValue("Edition", EditionEnum.Professional.ToString());
             License.SetComponentValue("SalesPersons", "10");
             License.SetComponentValue("ExpirationDate", DateTime.Today.AddDays(EvaluationDays).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+            License.Seal();
         }
     }
 }

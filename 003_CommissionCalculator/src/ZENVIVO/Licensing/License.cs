@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Xml.Serialization;
 
 namespace ZENVIVO.Licensing
@@ -28,8 +30,13 @@ namespace ZENVIVO.Licensing
         public string ActivationCode { get; set; }
 
         /// <summary>
-        /// An evaluation licence is valid up to its expiration date. This program holds no key to check a signed
-        /// licence, so any other licence is invalid here.
+        /// The check value of the components, stored when the program makes an evaluation licence.
+        /// </summary>
+        public string CheckValue { get; set; }
+
+        /// <summary>
+        /// An evaluation licence is valid up to its expiration date, and invalid when its components no longer match
+        /// its check value. This program holds no key to check a signed licence, so any other licence is invalid here.
         /// </summary>
         [XmlIgnore]
         public LicenseStatusEnum Status
@@ -37,7 +44,7 @@ namespace ZENVIVO.Licensing
             get
             {
                 DateTime? expiration = GetExpirationDate();
-                if (GetComponentValue("LicenseType") != EvaluationType || expiration == null)
+                if (GetComponentValue("LicenseType") != EvaluationType || expiration == null || CheckValue != ComputeCheckValue())
                     return LicenseStatusEnum.Invalid;
                 return DateTime.Today <= expiration ? LicenseStatusEnum.Evaluation : LicenseStatusEnum.Expired;
             }
@@ -55,6 +62,21 @@ namespace ZENVIVO.Licensing
         {
             Components.RemoveAll(c => c.Name == name);
             Components.Add(new LicenseComponent { Name = name, Value = value });
+        }
+
+        /// <summary>
+        /// Stores the check value of the components as they are now.
+        /// </summary>
+        internal void Seal()
+        {
+            CheckValue = ComputeCheckValue();
+        }
+
+        private string ComputeCheckValue()
+        {
+            string components = string.Join("\n", Components.OrderBy(c => c.Name, StringComparer.Ordinal).Select(c => c.Name + "=" + c.Value));
+            using (SHA256 sha256 = SHA256.Create())
+                return Convert.ToBase64String(sha256.ComputeHash(Encoding.UTF8.GetBytes(components)));
         }
 
         public DateTime? GetExpirationDate()
@@ -78,6 +100,7 @@ namespace ZENVIVO.Licensing
             return new License
             {
                 ActivationCode = ActivationCode,
+                CheckValue = CheckValue,
                 Components = Components.Select(c => new LicenseComponent { Name = c.Name, Value = c.Value }).ToList()
             };
         }
