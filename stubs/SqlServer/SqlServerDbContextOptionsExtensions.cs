@@ -1,7 +1,7 @@
 // Stand-in for SQL Server (see README): there is no SQL Server here, so UseSqlServer hands the context to SQLite.
 // The database is one file named after the connection string's database, in the application's folder. SQL
 // Server's OBJECT_ID(name, type) is registered on the connection so that queries written for SQL Server run as
-// written, and [Index] attributes become real indexes.
+// written, foreign keys are enforced, and [Index] attributes become real indexes.
 using System.Data.SqlClient;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore.Infrastructure;
@@ -18,7 +18,8 @@ public static class SqlServerDbContextOptionsExtensions
             throw new InvalidOperationException("Cannot open the database: no SQL Server database is set in the settings.");
 
         string folder = Path.GetDirectoryName(typeof(SqlServerDbContextOptionsExtensions).Assembly.Location);
-        SqliteConnection connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = Path.Combine(folder, database + ".sqlite") }.ToString());
+        // Foreign keys are enforced, as SQL Server does.
+        SqliteConnection connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = Path.Combine(folder, database + ".sqlite"), ForeignKeys = true }.ToString());
         // OBJECT_ID gives the table's row id in the catalogue, or NULL when there is no such table.
         connection.CreateFunction("OBJECT_ID", (string name, string type) =>
         {
