@@ -161,7 +161,7 @@ public class AccpacInterfaceTests
         object[] batch = Company.Rows("AP0020").Last();
         Assert.Equal((batches + 1, "Commission Payments"), (Company.Rows("AP0020").Count, batch[1]));
         Assert.Equal([("V1", "CB0007", 1L, 20260131L, 250L, "2100", 250L), ("V2", "CB0008", 1L, 20260131L, 70L, "2150", 70L)],
-            Company.Rows("AP0021", $"SELECT h.IDVEND, h.IDINVC, h.TEXTTRX, h.DATEINVC, h.AMTGROSTOT, d.IDGLACCT, d.AMTDIST FROM AP0021 h JOIN AP0022 d ON d.CNTBTCH = h.CNTBTCH AND d.CNTITEM = h.CNTITEM WHERE h.CNTBTCH = {batch[0]} ORDER BY h.CNTITEM")
+            Company.Rows("AP0021", "SELECT h.IDVEND, h.IDINVC, h.TEXTTRX, h.DATEINVC, h.AMTGROSTOT, d.IDGLACCT, d.AMTDIST FROM AP0021 h JOIN AP0022 d ON d.CNTBTCH = h.CNTBTCH AND d.CNTITEM = h.CNTITEM WHERE h.CNTBTCH = $p0 ORDER BY h.CNTITEM", batch[0])
                 .Select(r => ((string)r[0], (string)r[1], (long)r[2], (long)r[3], Convert.ToInt64(r[4]), (string)r[5], Convert.ToInt64(r[6]))));
     }
 

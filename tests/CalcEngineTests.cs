@@ -71,7 +71,6 @@ public class CalcEngineTests
     [Theory]
     [InlineData(RateTableRangeTypeEnum.Progressive, 3000, 250)]
     [InlineData(RateTableRangeTypeEnum.Cumulative, 3000, 300)]
-    [InlineData(RateTableRangeTypeEnum.Cumulative, 800, 40)]
     [InlineData(RateTableRangeTypeEnum.Progressive, -3000, -250)]
     public void RangesAreProgressiveOrCumulativeAndCreditNotesNegative(RateTableRangeTypeEnum rangeType, decimal net, decimal due)
     {

@@ -57,9 +57,10 @@ internal static class Company
     }
 
     /// <summary>
-    /// The rows of a query on the company database; a table that no view has made yet has none.
+    /// The rows of a query on the company database, its values taking the places $p0, $p1, ...; a table that no view has
+    /// made yet has none.
     /// </summary>
-    public static List<object[]> Rows(string table, string sql = null)
+    public static List<object[]> Rows(string table, string sql = null, params object[] values)
     {
         using SqliteConnection connection = new SqliteConnection("Data Source=" + File.Value);
         connection.Open();
@@ -71,6 +72,8 @@ internal static class Company
             return rows;
 
         command.CommandText = sql ?? "SELECT * FROM " + table;
+        for (int i = 0; i < values.Length; i++)
+            command.Parameters.AddWithValue("$p" + i, values[i]);
         using SqliteDataReader reader = command.ExecuteReader();
         while (reader.Read())
         {

@@ -562,7 +562,7 @@ public class ProgramTests : IDisposable
             Pick(edit.dgvRateOverrides, 0, "colRateTable", "Std");
             edit.cmdOK.PerformClick();
         });
-        Ui.Run(() => { });
+        Ui.Until(() => edit.IsDisposed);
 
         Assert.Equal(["'2O' is not a valid number value."], Ui.Messages);
         using CCContext database = Database();

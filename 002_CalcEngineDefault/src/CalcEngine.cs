@@ -27,7 +27,7 @@ namespace CalcEngineDefault
             var totals = CalculateTotals(setupData, details);
 
             // Totals are sorted by salesperson and then by bracket start. Totals for
-            // SplitPercentage leave the bracket start unset.
+            // IndividualTransactions leave the bracket start unset.
             totals = totals.OrderBy(t => t.SalesPersonExternalId).ThenBy(t => t.CommissionBracketFrom).ToList();
 
             var calculation = new Calculation
@@ -137,7 +137,7 @@ namespace CalcEngineDefault
                     }
 
                     List<CommissionBracket> commissionBrackets;
-                    // With SplitPercentage, brackets are priced per split. Otherwise a single
+                    // With IndividualTransactions, brackets are priced per split. Otherwise a single
                     // placeholder bracket with zero rate is emitted, and pricing happens later in
                     // CalculateTotals.
                     if (setupData.Options.RateApplyTo == RateApplyToEnum.IndividualTransactions)
@@ -151,7 +151,7 @@ namespace CalcEngineDefault
                             CommissionAmountFixed = 0
                         } };
 
-                    // For Order_Invoice, one synthetic schedule covers the full gross amount on
+                    // For InvoiceDate, one synthetic schedule covers the full gross amount on
                     // the invoice date, which gives a 100% date split.
                     var paymentSchedules = setupData.Options.CommissionPaidOn == CommissionPaidOnEnum.InvoiceDueDate
                         ? invoice.PaymentSchedules

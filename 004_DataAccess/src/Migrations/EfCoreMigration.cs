@@ -31,14 +31,6 @@ namespace DataAccess.Migrations
             }
         }
 
-        protected override void Down(MigrationBuilder migrationBuilder)
-        {
-            using (CCContext context = new CCContext())
-            {
-                migrationBuilder.Operations.AddRange(context.GetService<IMigrationsModelDiffer>().GetDifferences(context.Model, null));
-            }
-        }
-
         private static bool OptionsTableExist()
         {
             // Opens its own context and connection, separate from the migration's, disposed on

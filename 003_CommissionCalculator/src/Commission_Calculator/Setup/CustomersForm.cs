@@ -49,7 +49,6 @@ namespace Commission_Calculator.Setup
                 salesPersonColumn.DataSource = _context.SalesPersons.OrderBy(sp => sp.Name).ToList();
                 salesPersonColumn.DisplayMember = "Name";
                 salesPersonColumn.ValueMember = "Id";
-                dgvSalesSplit.ShowLookupNames();
             }
             catch (Exception ex)
             {
