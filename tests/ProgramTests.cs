@@ -55,12 +55,20 @@ public class ProgramTests : IDisposable
         {
             TreeNode node = Ui.Field<DevExpress.XtraBars.Navigation.AccordionControl>(main, "accordionMain").Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == group);
             Ui.Call(node.TreeView, "OnNodeMouseClick", new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, 0, 0));
-            ListView icons = Ui.Field<ListView>(main, "lvwMain");
-            icons.SelectedItems.Clear();
-            icons.Items[item].Selected = true;
-            Ui.Call(main, "lvwMain_DoubleClick", icons, EventArgs.Empty);
+            DoubleClick(main, item);
         });
         return Ui.Run(() => Application.OpenForms.OfType<T>().Single());
+    }
+
+    /// <summary>
+    /// Double-clicks the icon of the main window.
+    /// </summary>
+    private static void DoubleClick(MainForm main, string item)
+    {
+        ListView icons = Ui.Field<ListView>(main, "lvwMain");
+        icons.SelectedItems.Clear();
+        icons.Items[item].Selected = true;
+        Ui.Call(main, "lvwMain_DoubleClick", icons, EventArgs.Empty);
     }
 
     private static CCContext Database() => new CCContext();
@@ -88,12 +96,7 @@ public class ProgramTests : IDisposable
 
         MainForm main = Start(newLicense: false);
         Ui.Messages.Clear();
-        Ui.Run(() =>
-        {
-            ListView icons = Ui.Field<ListView>(main, "lvwMain");
-            icons.Items["Setup"].Selected = true;
-            Ui.Call(main, "lvwMain_DoubleClick", icons, EventArgs.Empty);
-        });
+        Ui.Run(() => DoubleClick(main, "Setup"));
 
         Assert.Equal(ZENVIVO.Licensing.LicenseStatusEnum.Expired, LicenseHelper.License.Status);
         Assert.Equal(["The license is either invalid or expired. Please enter a valid license in the Settings menu."], Ui.Messages);
@@ -115,12 +118,7 @@ public class ProgramTests : IDisposable
             LicenseHelper.License = null;
             Ui.Messages.Clear();
             MainForm main = Start(newLicense: false);
-            Ui.Run(() =>
-            {
-                ListView icons = Ui.Field<ListView>(main, "lvwMain");
-                icons.Items["Setup"].Selected = true;
-                Ui.Call(main, "lvwMain_DoubleClick", icons, EventArgs.Empty);
-            });
+            Ui.Run(() => DoubleClick(main, "Setup"));
 
             Assert.Equal(ZENVIVO.Licensing.LicenseStatusEnum.Invalid, LicenseHelper.License.Status);
             Assert.Equal(["Activation Code is invalid. Please contact your business partner for a new license.", "The license is either invalid or expired. Please enter a valid license in the Settings menu."], Ui.Messages);
