@@ -6,8 +6,8 @@ using Newtonsoft.Json;
 namespace Tests;
 
 /// <summary>
-/// The Sage 300 company database of the tests, made once per run from company.sql (the plug-in keeps its login for
-/// the whole process): customers C1 and C2, salespersons SP1 and SP2, vendors V1 and V2, CP payroll, optional
+/// The Sage 300 company database of the tests, made once per run from company.sql (the plug-in keeps its login while
+/// the login stays the same): customers C1 and C2, salespersons SP1 and SP2, vendors V1 and V2, CP payroll, optional
 /// fields, invoices IN1 (C1, January 15, split 60/40, shipped from WH1, region WEST), IN2 (C2, January 20, two
 /// schedules) and IN3 (C1, December 20), and receipt PY1 that pays 1,100 of IN3, remitted on February 5 and applied
 /// on February 7. IN1 has OE lines of 2,800 (cost 1,500) and misc charges FRT 150 and INS 50.
@@ -15,14 +15,7 @@ namespace Tests;
 internal static class Company
 {
     public const string Id = "SAMINC";
-    private static readonly Lazy<string> File = new Lazy<string>(Create);
-
-    private static string Create()
-    {
-        string folder = Path.GetDirectoryName(typeof(Company).Assembly.Location);
-        string file = Path.Combine(folder, Id + ".sqlite");
-        System.IO.File.Delete(file);
-        Execute(file, System.IO.File.ReadAllText(Path.Combine(folder, "company.sql")) + @"
+    private static readonly Lazy<string> File = new Lazy<string>(() => Create(Id, @"
             INSERT INTO ARCUS (IDCUST, NAMECUST, IDGRP) VALUES ('C1', 'Acme', 'WHL'), ('C2', 'Bolt', 'RTL');
             INSERT INTO ARCSP VALUES ('C1', 'WH1', 'Warehouse');
             INSERT INTO ARSAP VALUES ('SP1', 'Ann'), ('SP2', 'Bob');
@@ -39,7 +32,17 @@ internal static class Company
             INSERT INTO AROBS VALUES ('C1', 'IN1', 1, 20260214, 3300), ('C2', 'IN2', 1, 20260210, 550), ('C2', 'IN2', 2, 20260310, 550), ('C1', 'IN3', 1, 20260119, 2200);
             INSERT INTO AROBP VALUES ('C1', 'PY1', 'IN3', 'CHK77', 20260205, 20260207, 1100);
             INSERT INTO OEAUDH VALUES (1, 1, 1, 'C1', 'IN1');
-            INSERT INTO OEAUDD VALUES (1, 1, 1, 1, 1, '', 1500, 2800), (1, 1, 1, 2, 2, 'FRT', 0, 150), (1, 1, 1, 3, 2, 'INS', 0, 50);");
+            INSERT INTO OEAUDD VALUES (1, 1, 1, 1, 1, '', 1500, 2800), (1, 1, 1, 2, 2, 'FRT', 0, 150), (1, 1, 1, 3, 2, 'INS', 0, 50);"));
+
+    /// <summary>
+    /// Makes the company database of this ID from company.sql and the rows, in place of an earlier one.
+    /// </summary>
+    public static string Create(string id, string rows = "")
+    {
+        string folder = Path.GetDirectoryName(typeof(Company).Assembly.Location);
+        string file = Path.Combine(folder, id + ".sqlite");
+        System.IO.File.Delete(file);
+        Execute(file, System.IO.File.ReadAllText(Path.Combine(folder, "company.sql")) + rows);
         return file;
     }
 

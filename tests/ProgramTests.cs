@@ -205,23 +205,25 @@ public class ProgramTests : IDisposable
     }
 
     [Fact]
-    public void ARefusedSageLoginIsNotKept()
+    public void SynchronizeSignsOnWithTheCompanyOfTheSettings()
     {
+        Company.Create("EMPTYCO");
         MainForm main = Start();
-        typeof(AccpacInterface.Factory).GetField("_accpac", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         SynchronizeForm form = Open<SynchronizeForm>(main, "Setup", "Synchronize");
         DevExpress.XtraEditors.SimpleButton synchronize = Ui.Field<DevExpress.XtraEditors.SimpleButton>(form, "cmdSynchronize");
         Ui.Messages.Clear();
+        List<string> logs = new List<string>();
 
-        foreach (string company in new[] { "NOSUCH", Company.Id })
+        foreach (string company in new[] { "NOSUCH", Company.Id, "EMPTYCO" })
         {
             AppConfig.Config.AccpacCompany = company;
             Ui.Run(() => synchronize.PerformClick());
             Ui.Until(() => synchronize.Enabled);
+            logs.Add(Ui.Run(() => form.txtLog.Lines.LastOrDefault()));
         }
 
         Assert.Equal(["Invalid signon information for company 'NOSUCH'."], Ui.Messages.Select(m => m.Trim()));
-        Assert.Contains("2 customers and 2 sales persons read;", Ui.Run(() => form.txtLog.Text));
+        Assert.Equal(["2 customers and 2 sales persons read", "0 customers and 0 sales persons read"], logs.Skip(1).Select(l => l.Split(';')[0]));
     }
 
     /// <summary>
@@ -284,15 +286,18 @@ public class ProgramTests : IDisposable
     /// </summary>
     private static void Navigate(DevExpress.XtraGrid.GridControl grid, string button) => grid.Controls.OfType<ToolStrip>().Single().Items[button].PerformClick();
 
+    private static int _newDatabases;
+
     /// <summary>
     /// Runs the steps with the program on a new database of its own that holds only the options, then gives it its
     /// own back.
     /// </summary>
     private static void OnNewDatabase(Action steps)
     {
-        AppConfig.Config.SqlDatabase = "NewDatabase";
+        // A name of its own each time: the program migrates a database only when it first meets it.
+        AppConfig.Config.SqlDatabase = "NewDatabase" + ++_newDatabases;
         AppConfig.Config.Save();
-        File.Delete(Path.Combine(Path.GetDirectoryName(typeof(ProgramTests).Assembly.Location), "NewDatabase.sqlite"));
+        File.Delete(Path.Combine(Path.GetDirectoryName(typeof(ProgramTests).Assembly.Location), AppConfig.Config.SqlDatabase + ".sqlite"));
         try
         {
             Ui.Run(() =>
@@ -616,6 +621,57 @@ public class ProgramTests : IDisposable
 
         Calculation calculation = NewCalculation(form);
         Assert.Equal(calculation.Totals.Select(t => t.SalesPersonExternalId), Ui.Run(() => form.dgvTotals.Rows.Cast<DataGridViewRow>().Select(r => ((CalculationTotal)r.DataBoundItem).SalesPersonExternalId).ToList()));
+    }
+
+    [Fact]
+    public void ARuleRateOverrideAppliesToTheInvoiceSplitsOfItsSalesPersons()
+    {
+        OnNewDatabase(() =>
+        {
+            Seed();
+            MainForm main = Start();
+            SelectSmartFields(main, "Customer Group");
+            Ui.Run(() =>
+            {
+                CCContext context = Factory.GetDbContext();
+                SmartCondition wholesale = new SmartCondition { Field = context.SmartFields.Single(f => f.Code == "ARCUS.IDGRP"), Comparison = SmartComparisonEnum.Equal, Value1 = "WHL" };
+                SmartOverrideRate top = new SmartOverrideRate { SalesPerson = context.SalesPersons.Single(s => s.ExternalId == "SP1"), RateTable = TestData.Table("Top", (999999, 20)) };
+                context.SmartRules.Add(new SmartRule { Code = "WHL", Description = "Wholesale", Conditions = [wholesale], RateOverrides = [top] });
+                context.SaveChanges();
+            });
+            CalculationsListForm form = Open<CalculationsListForm>(main, "Commissions", "CalculationsList");
+
+            Calculation calculation = NewCalculation(form);
+
+            Assert.Equal([("SP1", "WHL", 20m), ("SP2", null, 5m), ("SP2", null, 10m)],
+                calculation.Details.Where(d => d.InvoiceNo == "IN1").Select(d => (d.SalesPersonExternalId, d.RateTableSmartRuleCode, d.CommissionRate.Value)).OrderBy(d => d));
+        });
+    }
+
+    [Fact]
+    public void NewAndPostFollowTheOptionsSavedWhileTheScreenIsOpen()
+    {
+        Seed();
+        MainForm main = Start();
+        CalculationsListForm form = Open<CalculationsListForm>(main, "Commissions", "CalculationsList");
+        Calculation first = NewCalculation(form);
+        Ui.Wait(() => form.PostAsync(first, new DateTime(2026, 2, 5)));
+        OptionsForm options = Open<OptionsForm>(main, "Setup", "Options");
+        Ui.Run(() =>
+        {
+            options.cboCommissionPaidOn.SelectedValue = CommissionPaidOnEnum.InvoiceDueDate;
+            options.txtBillPrefix.Text = "DD";
+            options.cmdOK.PerformClick();
+        });
+
+        Calculation calculation = NewCalculation(form);
+        Ui.Wait(() => form.PostAsync(calculation, new DateTime(2026, 2, 5)));
+
+        using CCContext database = Database();
+        Calculation saved = database.Calculations.Include(c => c.Totals).Single(c => c.Id == calculation.Id);
+        Assert.Equal((CommissionPaidOnEnum.InvoiceDueDate, CalculationStatusEnum.Posted), (saved.CommissionPaidOn, saved.Status));
+        Assert.All(saved.Totals, t => Assert.StartsWith("DD", t.ErpDocumentId));
+        Assert.Equal(int.Parse(saved.Totals.Max(t => t.ErpDocumentId).Substring(2)) + 1, database.Options.Single().BillNextNumber);
     }
 
     [Fact]

@@ -521,7 +521,7 @@ namespace AccpacInterface
                         throw new System.Exception($"Sales person ID '{salesPersonExternalId}' is assigned to invoice '{invoiceId}' for customer '{customerId}', but the sales person has not been synchronized with the application. " +
                             "Use the Synchronize icon in the Setup folder to download all sales persons and customers, then try again.");
 
-                    invoice.SalesSplits.Add(new InvoiceSalesSplit() { SalesPerson = salesPerson, SplitPercentage = percentage });
+                    invoice.SalesSplits.Add(new InvoiceSalesSplit() { SalesPerson = salesPerson, SalesPersonId = salesPerson.Id, SplitPercentage = percentage });
                 }
 
                 invoices.Add(invoice);

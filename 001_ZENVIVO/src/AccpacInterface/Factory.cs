@@ -13,13 +13,15 @@ namespace AccpacInterface
 
     private static AccpacConnection _accpac;
 
+    private static string _accpacJson;
+
     /// <summary>
-    /// Returns one cached connection for the whole process; later calls ignore any change to
-    /// ConnectionJson. Not guarded against two threads opening sessions at once.
+    /// Returns the connection opened with the current ConnectionJson; a changed ConnectionJson
+    /// closes it and signs on again. Not guarded against two threads opening sessions at once.
     /// </summary>
     public static AccpacConnection GetAccpacConnection()
     {
-      if (_accpac != null)
+      if (_accpac != null && _accpacJson == ConnectionJson)
       {
         return _accpac;
       }
@@ -32,7 +34,9 @@ namespace AccpacInterface
       // Kept only once the login has succeeded, so a refused login is tried again on the next call.
       AccpacConnection accpac = new AccpacConnection();
       accpac.OpenSessionWithLogin(LoginInformation.User, LoginInformation.Password, LoginInformation.Company, LoginInformation.SessionDate);
+      _accpac?.Dispose();
       _accpac = accpac;
+      _accpacJson = ConnectionJson;
       return _accpac;
     }
   }

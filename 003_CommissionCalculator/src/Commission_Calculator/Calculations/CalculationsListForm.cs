@@ -108,7 +108,9 @@ namespace Commission_Calculator.Calculations
         /// </summary>
         internal async Task<Calculation> CreateCalculationAsync(string description, DateTime dateFrom, DateTime dateTo, bool filterBySalesPerson, string salesPersonFrom, string salesPersonTo)
         {
-            SetupData setup = _context.GetSetupData();
+            // The setup as saved now, read on a context of its own: the screen's context keeps what it read before.
+            using CCContext setupContext = Factory.GetDbContext();
+            SetupData setup = setupContext.GetSetupData();
 
             IErpInterface erp = Factory.GetErpInterface();
             erp.SelectionJson = System.Text.Json.JsonSerializer.Serialize(new { FromDate = dateFrom, ToDate = dateTo });
@@ -217,15 +219,16 @@ namespace Commission_Calculator.Calculations
 
         /// <summary>
         /// Pays the totals not posted yet; the ones paid now are stamped, and the calculation is Posted once every total
-        /// is, Partially Posted when some are, and keeps its status when none is. The calculation is saved with the bill
-        /// numbers the payments took.
+        /// is, Partially Posted when some are, and keeps its status when none is. The options and sales persons are read
+        /// as saved now; the bill numbers the payments took are saved, then the calculation.
         /// </summary>
         internal async Task PostAsync(Calculation calculation, DateTime paymentDate)
         {
-            Options options = _context.Options.First();
+            using CCContext setupContext = Factory.GetDbContext();
+            Options options = setupContext.Options.First();
             List<CalculationTotal> unposted = calculation.Totals.Where(t => t.PostingStatus != PostingStatusEnum.Success).ToList();
 
-            await Factory.GetErpInterface().CreatePaymentsAsync(calculation, options, _context.GetSalesPersons(), paymentDate);
+            await Factory.GetErpInterface().CreatePaymentsAsync(calculation, options, setupContext.GetSalesPersons(), paymentDate);
 
             foreach (CalculationTotal total in unposted.Where(t => t.PostingStatus == PostingStatusEnum.Success))
             {
@@ -235,6 +238,7 @@ namespace Commission_Calculator.Calculations
             }
             if (calculation.Totals.Any(t => t.PostingStatus == PostingStatusEnum.Success))
                 calculation.Status = calculation.Totals.All(t => t.PostingStatus == PostingStatusEnum.Success) ? CalculationStatusEnum.Posted : CalculationStatusEnum.PartiallyPosted;
+            setupContext.SaveChanges();
             _context.SaveChanges();
         }
 
