@@ -1,4 +1,3 @@
-using System.Reflection;
 using System.Windows.Forms;
 using Commission_Calculator.Calculations;
 using Commission_Calculator.License;
