@@ -381,6 +381,45 @@ public class ProgramTests : IDisposable
     }
 
     [Fact]
+    public void RemoveDeletesTheRowTheUserChose()
+    {
+        OnNewDatabase(() =>
+        {
+            MainForm main = Start();
+            RateTablesFormNew form = Open<RateTablesFormNew>(main, "Setup", "RateTables");
+            Ui.Run(() =>
+            {
+                DevExpress.XtraGrid.GridControl tablesGrid = Ui.Field<DevExpress.XtraGrid.GridControl>(form, "dxgRateTables"), detailsGrid = Ui.Field<DevExpress.XtraGrid.GridControl>(form, "dxgRateTableDetails");
+                DataGridView tables = Grid(tablesGrid), details = Grid(detailsGrid);
+                foreach (string name in new[] { "TempA", "TempB", "Tiers" })
+                {
+                    Navigate(tablesGrid, "Append");
+                    Type(tables, tables.CurrentCell.RowIndex, "colRateTableName", name);
+                }
+                foreach ((int row, string upTo) in new[] { (0, "2000"), (1, "5000"), (2, "8000") })
+                {
+                    Navigate(detailsGrid, "Append");
+                    Type(details, row, "colRangeTo", upTo);
+                }
+                // On the first range, a click on the third one's header, then Remove.
+                details.CurrentCell = details.Rows[0].Cells["colRangeTo"];
+                Ui.Call(details, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 5, details.GetRowDisplayRectangle(2, false).Top + 5, 0));
+                Navigate(detailsGrid, "Remove");
+                // TempA's name in an open editor, then Remove.
+                tables.CurrentCell = tables.Rows[0].Cells["colRateTableName"];
+                tables.BeginEdit(true);
+                tables.EditingControl.Text = "Renamed";
+                Navigate(tablesGrid, "Remove");
+                Ui.Field<DevExpress.XtraEditors.SimpleButton>(form, "cmdOK").PerformClick();
+            });
+
+            using CCContext database = Database();
+            Assert.Equal(["TempB", "Tiers"], database.RateTables.OrderBy(t => t.Id).Select(t => t.Description));
+            Assert.Equal([2000m, 5000m], database.RateTables.Include(t => t.Details).Single(t => t.Description == "Tiers").Details.OrderBy(d => d.UpTo).Select(d => d.UpTo));
+        });
+    }
+
+    [Fact]
     public void SalesPersonsGetTheirRateTableAndPayment()
     {
         Seed();

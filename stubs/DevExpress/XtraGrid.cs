@@ -28,6 +28,14 @@ namespace DevExpress.XtraGrid
                 Grid.Rows[e.RowIndex].Cells[e.ColumnIndex].ErrorText = e.Exception.Message;
             };
             Grid.CellValidating += (sender, e) => View?.RaiseValidatingEditor(e);
+            // A click on a row's header focuses the row, as a click on DevExpress's row indicator does; Mono raises no
+            // RowHeaderMouseClick.
+            Grid.MouseClick += (sender, e) =>
+            {
+                DataGridView.HitTestInfo hit = Grid.HitTest(e.X, e.Y);
+                if (hit.Type == DataGridViewHitTestType.RowHeader)
+                    Grid.CurrentCell = Grid[Grid.CurrentCell?.ColumnIndex ?? 0, hit.RowIndex];
+            };
             Grid.RowsAdded += (sender, e) => UpdateFooter();
             Grid.RowsRemoved += (sender, e) => UpdateFooter();
             Grid.CellValueChanged += (sender, e) => UpdateFooter();
@@ -42,6 +50,7 @@ namespace DevExpress.XtraGrid
         internal DataGridView Grid { get; } = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false, AllowUserToAddRows = false, AllowUserToDeleteRows = false };
         internal ToolStrip Navigator { get; } = new NavigatorStrip { Dock = DockStyle.Bottom, GripStyle = ToolStripGripStyle.Hidden, Visible = false };
         internal Label Footer { get; } = new Label { Dock = DockStyle.Bottom, Visible = false, TextAlign = System.Drawing.ContentAlignment.MiddleRight };
+        internal ToolTip ErrorTip { get; } = new ToolTip();
 
         /// <summary>
         /// The navigator keeps its height when its form is scaled, as its buttons keep their font.
@@ -118,8 +127,13 @@ namespace DevExpress.XtraGrid
             View?.RaiseInitNewRow(row);
         }
 
+        /// <summary>
+        /// Closes the editor, whose text belongs to the focused row, then deletes that row.
+        /// </summary>
         private void Remove()
         {
+            Grid.CancelEdit();
+            ErrorTip.Hide(Grid);
             if (Manager.Count > 0)
                 Manager.RemoveAt(Manager.Position);
         }
@@ -143,7 +157,10 @@ namespace DevExpress.XtraGrid
         protected override void Dispose(bool disposing)
         {
             if (disposing)
+            {
                 Grid.DataSource = null;
+                ErrorTip.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -425,7 +442,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         /// <summary>
         /// A value the user typed is offered to ValidatingEditor before it is taken; a refused one stays in the editor,
-        /// and the cell shows the error.
+        /// and the cell shows the error, at once in a tooltip below the editor as DevExpress does.
         /// </summary>
         internal void RaiseValidatingEditor(DataGridViewCellValidatingEventArgs e)
         {
@@ -436,6 +453,11 @@ namespace DevExpress.XtraGrid.Views.Grid
             ValidatingEditor?.Invoke(this, args);
             e.Cancel = !args.Valid;
             Grid.Rows[e.RowIndex].Cells[e.ColumnIndex].ErrorText = args.Valid ? "" : args.ErrorText;
+            System.Drawing.Rectangle cell = Grid.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, false);
+            if (args.Valid)
+                GridControl.ErrorTip.Hide(Grid);
+            else
+                GridControl.ErrorTip.Show(args.ErrorText, Grid, cell.Left, cell.Bottom, GridControl.ErrorTip.AutoPopDelay);
         }
     }
 }
