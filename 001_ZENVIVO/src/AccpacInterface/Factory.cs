@@ -17,7 +17,8 @@ namespace AccpacInterface
 
     /// <summary>
     /// Returns the connection opened with the current ConnectionJson; a changed ConnectionJson
-    /// closes it and signs on again. Not guarded against two threads opening sessions at once.
+    /// signs on again, and the old session is closed once the new one is open. Not guarded
+    /// against two threads opening sessions at once.
     /// </summary>
     public static AccpacConnection GetAccpacConnection()
     {
