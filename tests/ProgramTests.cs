@@ -420,6 +420,38 @@ public class ProgramTests : IDisposable
     }
 
     [Fact]
+    public void AfterRemoveTheRowThatTakesItsPlaceIsTheOneShownAndRemovedNext()
+    {
+        OnNewDatabase(() =>
+        {
+            MainForm main = Start();
+            RateTablesFormNew form = Open<RateTablesFormNew>(main, "Setup", "RateTables");
+            decimal[] shown = Ui.Run(() =>
+            {
+                DevExpress.XtraGrid.GridControl tablesGrid = Ui.Field<DevExpress.XtraGrid.GridControl>(form, "dxgRateTables"), detailsGrid = Ui.Field<DevExpress.XtraGrid.GridControl>(form, "dxgRateTableDetails");
+                DataGridView tables = Grid(tablesGrid), details = Grid(detailsGrid);
+                foreach ((string name, string upTo) in new[] { ("T1", "1000"), ("T2", "2000"), ("T3", "3000") })
+                {
+                    Navigate(tablesGrid, "Append");
+                    Type(tables, tables.CurrentCell.RowIndex, "colRateTableName", name);
+                    Navigate(detailsGrid, "Append");
+                    Type(details, 0, "colRangeTo", upTo);
+                }
+                tables.CurrentCell = tables.Rows[0].Cells["colRateTableName"];
+                Navigate(tablesGrid, "Remove");
+                decimal[] ranges = details.Rows.Cast<DataGridViewRow>().Select(r => ((RateTableDetail)r.DataBoundItem).UpTo).ToArray();
+                Navigate(tablesGrid, "Remove");
+                Ui.Field<DevExpress.XtraEditors.SimpleButton>(form, "cmdOK").PerformClick();
+                return ranges;
+            });
+
+            Assert.Equal([2000m], shown);
+            using CCContext database = Database();
+            Assert.Equal(["T3"], database.RateTables.Select(t => t.Description));
+        });
+    }
+
+    [Fact]
     public void SalesPersonsGetTheirRateTableAndPayment()
     {
         Seed();

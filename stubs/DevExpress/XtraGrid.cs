@@ -128,7 +128,9 @@ namespace DevExpress.XtraGrid
         }
 
         /// <summary>
-        /// Closes the editor, whose text belongs to the focused row, then deletes that row.
+        /// Closes the editor, whose text belongs to the focused row, then deletes that row; the row that takes its place
+        /// is focused, and the list's position follows it. Mono's grid moves to the next row before it drops the removed
+        /// one, and hands the list that row's old index, one past it once the row is gone.
         /// </summary>
         private void Remove()
         {
@@ -136,6 +138,8 @@ namespace DevExpress.XtraGrid
             ErrorTip.Hide(Grid);
             if (Manager.Count > 0)
                 Manager.RemoveAt(Manager.Position);
+            if (Grid.CurrentCell != null)
+                Manager.Position = Grid.CurrentCell.RowIndex;
         }
 
         /// <summary>
