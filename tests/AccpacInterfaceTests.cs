@@ -97,9 +97,9 @@ public class AccpacInterfaceTests
         if (found)
         {
             Payment payment = data.Payments.Single();
-            Assert.Equal(("PY1", "CHK77", new DateTime(2026, 2, 5), 1100m), (payment.DocumentNo, payment.CheckReceiptNo, payment.PaymentDate, payment.Amount));
-            Assert.Equal(("IN3", 1100m, new DateTime(2026, 2, 7)), (payment.PaymentApplies.Single().AppliedToInvoiceNo, payment.PaymentApplies.Single().AmountApplied, payment.PaymentApplies.Single().AppliedDate));
-            Assert.Equal(("IN3", 2000m), (data.Invoices.Single().InvoiceNo, data.Invoices.Single().SalesAmountWithoutTaxes));
+            Assert.Equal(("PY1", "CHK77", new DateTime(2026, 2, 5), 1400m), (payment.DocumentNo, payment.CheckReceiptNo, payment.PaymentDate, payment.Amount));
+            Assert.Equal([("IN1", 300m, new DateTime(2026, 2, 7)), ("IN3", 1100m, new DateTime(2026, 2, 7))], payment.PaymentApplies.Select(a => (a.AppliedToInvoiceNo, a.AmountApplied, a.AppliedDate)).OrderBy(a => a.AppliedToInvoiceNo));
+            Assert.Equal([("IN1", 3000m), ("IN3", 2000m)], data.Invoices.Select(i => (i.InvoiceNo, i.SalesAmountWithoutTaxes)).OrderBy(i => i.InvoiceNo));
         }
     }
 
@@ -116,6 +116,8 @@ public class AccpacInterfaceTests
             ErpData data = await Company.Interface(January1, January31).GetDataAsync(Setup(o => o.CommissionBase = CommissionBaseEnum.ProfitAmount));
 
             Assert.Equal((sales, 1500m), (data.Invoices[0].SalesAmountWithoutTaxes, data.Invoices[0].CostAmount));
+            // IN2 has no OE lines and keeps its AR amounts.
+            Assert.Equal((1000m, 0m), (data.Invoices[1].SalesAmountWithoutTaxes, data.Invoices[1].CostAmount));
         }
         finally
         {
@@ -208,6 +210,24 @@ public class AccpacInterfaceTests
 
         await erp.CreatePaymentsAsync(Totals(("SP1", 30)), setup.Options, setup.SalesPersons, periodEnd);
         Assert.Equal([(1L, "COMM", 30L)], Company.Rows("CP0032", lines).Select(r => ((long)r[0], (string)r[1], Convert.ToInt64(r[2]))));
+    }
+
+    [Fact]
+    public async Task WithoutPayrollTheTimecardsAreRefusedAndTheBillsKept()
+    {
+        Company.Create("NOPAY", "INSERT INTO APVEN VALUES ('V1', 'Ann');");
+        SetupData setup = Setup(o => { o.DefaultLiabilityAccount = "2100"; o.DefaultEarningCode = "COMM"; o.BillPrefix = "CB"; o.BillNextNumber = 3; o.BillNumericLength = 4; });
+        (setup.SalesPersons[0].PaymentMethod, setup.SalesPersons[0].VendorId) = (PaymentMethodEnum.Bill, "V1");
+        (setup.SalesPersons[1].PaymentMethod, setup.SalesPersons[1].EmployeeId) = (PaymentMethodEnum.Timecard, "E2");
+        Calculation calculation = Totals(("SP1", 50), ("SP2", 70));
+        IErpInterface erp = Company.Interface(January1, January31);
+        erp.ConnectionJson = erp.ConnectionJson.Replace(Company.Id, "NOPAY");
+
+        await erp.CreatePaymentsAsync(calculation, setup.Options, setup.SalesPersons, January31);
+
+        Assert.Equal([(PostingStatusEnum.Success, "CB0003", null), (PostingStatusEnum.Error, null, "Neither UP nor CP payroll is installed in the company.")],
+            calculation.Totals.Select(t => (t.PostingStatus, t.ErpDocumentId, t.ErrorMessages)));
+        Assert.Equal(4, setup.Options.BillNextNumber);
     }
 
     [Theory]

@@ -9,8 +9,9 @@ namespace Tests;
 /// The Sage 300 company database of the tests, made once per run from company.sql (the plug-in keeps its login while
 /// the login stays the same): customers C1 and C2, salespersons SP1 and SP2, vendors V1 and V2, CP payroll, optional
 /// fields, invoices IN1 (C1, January 15, split 60/40, shipped from WH1, region WEST), IN2 (C2, January 20, two
-/// schedules) and IN3 (C1, December 20), and receipt PY1 that pays 1,100 of IN3, remitted on February 5 and applied
-/// on February 7. IN1 has OE lines of 2,800 (cost 1,500) and misc charges FRT 150 and INS 50.
+/// schedules, no OE lines) and IN3 (C1, December 20), and receipt PY1 of 1,400 that pays 1,100 of IN3 and 300 of IN1,
+/// remitted on February 5 and applied on February 7. IN1 has OE lines of 2,800 (cost 1,500) and misc charges FRT 150 and
+/// INS 50.
 /// </summary>
 internal static class Company
 {
@@ -28,9 +29,9 @@ internal static class Company
                 ('C1', 'IN1', 1, 20260115, 'WH1', 'Tools', 3300, 2500, 500, 'SP1', 60, 'SP2', 40),
                 ('C2', 'IN2', 1, 20260120, '', '', 1100, 1000, 0, 'SP2', 100, '', 0),
                 ('C1', 'IN3', 1, 20251220, '', '', 2200, 2000, 0, 'SP1', 100, '', 0),
-                ('C1', 'PY1', 11, 20260205, '', '', 1100, 0, 0, '', 0, '', 0);
+                ('C1', 'PY1', 11, 20260205, '', '', 1400, 0, 0, '', 0, '', 0);
             INSERT INTO AROBS VALUES ('C1', 'IN1', 1, 20260214, 3300), ('C2', 'IN2', 1, 20260210, 550), ('C2', 'IN2', 2, 20260310, 550), ('C1', 'IN3', 1, 20260119, 2200);
-            INSERT INTO AROBP VALUES ('C1', 'PY1', 'IN3', 'CHK77', 20260205, 20260207, 1100);
+            INSERT INTO AROBP VALUES ('C1', 'PY1', 'IN3', 'CHK77', 20260205, 20260207, 1100), ('C1', 'PY1', 'IN1', 'CHK77', 20260205, 20260207, 300);
             INSERT INTO OEAUDH VALUES (1, 1, 1, 'C1', 'IN1');
             INSERT INTO OEAUDD VALUES (1, 1, 1, 1, 1, '', 1500, 2800), (1, 1, 1, 2, 2, 'FRT', 0, 150), (1, 1, 1, 3, 2, 'INS', 0, 50);"));
 

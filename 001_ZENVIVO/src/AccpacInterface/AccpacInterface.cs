@@ -77,6 +77,8 @@ namespace AccpacInterface
                         GroupID = view.Fields["IDGRP"].Value
                     });
                 }
+
+                accpac.CloseView(view);
             }
             catch (Exception ex)
             {
@@ -115,6 +117,8 @@ namespace AccpacInterface
                         ExternalId = view.Fields["CODESLSP"].Value
                     });
                 }
+
+                accpac.CloseView(view);
             }
             catch (Exception ex)
             {
@@ -354,12 +358,11 @@ namespace AccpacInterface
                     };
                     data.Payments.Add(payment);
                 }
-                // A payment spans several rows, one per applied invoice, so the amount is summed
-                // over those rows rather than set once.
-                payment.Amount += view.GetFieldValue<decimal>("PMTAMOUNT");
+                // A payment spans several rows, one per applied invoice, and each row carries the
+                // payment document's total, so the amount is set from the row rather than summed.
+                payment.Amount = view.GetFieldValue<decimal>("PMTAMOUNT");
 
-                // Rows with no invoice number still add to the payment total but create no apply
-                // and no invoice.
+                // Rows with no invoice number create no apply and no invoice.
                 if (!String.IsNullOrWhiteSpace(invoiceId))
                 {
                     // add the information about the invoice
@@ -569,10 +572,11 @@ namespace AccpacInterface
                     stmt += "and d.MISCCHARGE not in (" + excludeMiscCharges.ToString(",", "'", "'") + ") ";
                 }
 
+                // Grouped by document, so an invoice with no OE audit rows (one entered in AR)
+                // gives no row and keeps its AR amounts.
+                stmt += "group by h.DOCNUM ";
+
                 var view = await accpac.OpenQueryViewAsync(stmt);
-                // If the invoice has no OE audit rows, the sums come back null. That value is
-                // still passed to GetFieldValue, so it ends up deciding what the AR amounts
-                // become.
                 if (await view.FetchAsync())
                 {
                     invoice.SalesAmountWithoutTaxes = view.GetFieldValue<decimal>("SALES");
@@ -708,7 +712,6 @@ namespace AccpacInterface
 
                             ApInvoice invoice = new ApInvoice();
                             invoice.VendorNo = payment.VendorId;
-                            invoice.DocumentType = DocumentTypeEnum.Invoice;
                             invoice.DocumentDate = payment.PaymentDate;
                             // GeneratedBillNumber is read before BillNextNumber is incremented
                             // below, so each posted bill takes the next number and a failed bill
@@ -760,9 +763,14 @@ namespace AccpacInterface
 
         private async Task CreatePayrollPayments(List<CalculationPaymentModel> payments)
         {
-            // This can return null when neither UP nor CP payroll is installed, and
-            // payrollInfo.PayrollType is then read directly.
+            // This returns null when neither UP nor CP payroll is installed; then no timecard can
+            // be made, and each payment is marked with that error as a refused timecard is.
             PayrollInfo payrollInfo = await GetPayrollInfoAsync();
+            if (payrollInfo == null)
+            {
+                payments.ForEach(p => (p.PostingStatus, p.ErrorMessages) = (PostingStatusEnum.Error, "Neither UP nor CP payroll is installed in the company."));
+                return;
+            }
 
             var accpac = Factory.GetAccpacConnection();
 

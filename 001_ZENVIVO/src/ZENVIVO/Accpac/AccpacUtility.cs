@@ -151,7 +151,10 @@ namespace ZENVIVO.Accpac
 			var fiscalView = accpac.OpenQueryView(sqlString);
 
 			if (!fiscalView.Fetch())
+			{
+				accpac.CloseView(fiscalView);
 				throw new Exception("Date " + dt.ToShortDateString() + " is not in the fiscal calendar.");
+			}
 
 			// Periods are tested in order and the first one containing the date wins; period
 			// numbers start at 1.
@@ -163,8 +166,8 @@ namespace ZENVIVO.Accpac
 				DateTime bgnDate = AccpacDateToDate(fiscalView.Fields.Item(ref bgnFld).Value.ToString());
 				DateTime endDate = AccpacDateToDate(fiscalView.Fields.Item(ref endFld).Value.ToString());
 
-				// inclusive of both the first and the last day of the period
-				if ((dt >= bgnDate) && (dt <= endDate))
+				// inclusive of both the first and the last day of the period, whatever the time of day
+				if ((dt.Date >= bgnDate) && (dt.Date <= endDate))
 				{
 					object yearFld = "FSCYEAR";
 					// The view is closed before returning so it does not stay in the connection's
@@ -191,7 +194,10 @@ namespace ZENVIVO.Accpac
 			var compView = accpac.OpenQueryView(sqlString);
 
 			if (!compView.Fetch())
+			{
+				accpac.CloseView(compView);
 				throw new Exception("Company Profile is not initialized.");
+			}
 
 			object periodFld = "PERDFSC";
 			var periodCount = (int)compView.Fields.Item(ref periodFld).Value;

@@ -31,9 +31,9 @@ namespace ZENVIVO.Accpac.AP.Invoice
         public decimal? TaxAmount5 { get; set; }
         public decimal DocumentTotal { get; set; }
         /// <summary>
-        /// Defaults to Interest, not Invoice, so callers must set it for ordinary invoices.
+        /// Defaults to Invoice; callers set it for the other document types.
         /// </summary>
-        public DocumentTypeEnum? DocumentType { get; set; } = DocumentTypeEnum.Interest;
+        public DocumentTypeEnum? DocumentType { get; set; } = DocumentTypeEnum.Invoice;
 
         /// <summary>
         /// Starts empty, so an invoice with no lines loops zero times.
