@@ -40,7 +40,7 @@ public class CalcEngineTests
         Assert.Equal([1, 1, 2, 2], calculation.Details.Select(d => d.DateSplitId));
         Assert.Equal([new DateTime(2026, 1, 31), new DateTime(2026, 2, 28)], calculation.Details.Select(d => d.DateSplitDate.Value).Distinct());
         Assert.Equal([333.333333m, 666.666667m, 666.666667m, 1333.333333m], calculation.Details.Select(d => d.CommissionBaseInBracketForDateSplit.Value));
-        Assert.Equal(250m, Due(calculation));
+        Assert.Equal((250m, 3000m), (Due(calculation), calculation.Totals.Single().SalesSplitCommissionBase));
     }
 
     [Theory]
@@ -122,11 +122,12 @@ public class CalcEngineTests
     }
 
     [Theory]
-    [InlineData(RulesMatchingMethodEnum.StopAfterFirstMatch, null, 250)]
-    [InlineData(RulesMatchingMethodEnum.EvaluateAllRules, "R2", 600)]
-    public void SmartRulesOverrideSplitsAndRates(RulesMatchingMethodEnum method, string rateRule, decimal due)
+    [InlineData(RulesMatchingMethodEnum.StopAfterFirstMatch, null, 250, RateApplyToEnum.IndividualTransactions)]
+    [InlineData(RulesMatchingMethodEnum.EvaluateAllRules, "R2", 600, RateApplyToEnum.IndividualTransactions)]
+    [InlineData(RulesMatchingMethodEnum.EvaluateAllRules, "R2", 600, RateApplyToEnum.TotalsForPeriod)]
+    public void SmartRulesOverrideSplitsAndRates(RulesMatchingMethodEnum method, string rateRule, decimal due, RateApplyToEnum applyTo)
     {
-        SetupData setup = TestData.Setup(o => o.RulesMatchingMethod = method);
+        SetupData setup = TestData.Setup(o => (o.RulesMatchingMethod, o.RateApplyTo) = (method, applyTo));
         SmartField region = new SmartField { Id = 1, Code = "AROBLO.VALUE.REGION", DataType = SmartFieldDataTypeEnum.Text };
         setup.SmartFieldsSelections.Add(new SmartFieldSelection { SmartField = region });
         SalesPerson sp2 = setup.SalesPersons[1];

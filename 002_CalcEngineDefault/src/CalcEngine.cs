@@ -472,7 +472,7 @@ namespace CalcEngineDefault
                         SalesPersonExternalId = salesPersonId,
                         SalesPersonName = salesPerson.Name,
                         CommissionBracketId = 1,
-                        SalesSplitCommissionBase = personDetails.Sum(d => d.CommissionBaseInBracket ?? 0),
+                        SalesSplitCommissionBase = personDetails.Sum(d => d.CommissionBaseInBracketForDateSplit ?? 0),
                         SalesPersonRateTableDescription = salesPerson.RateTable.Description,
                         CommissionAmountVariable = personDetails.Sum(d => d.CommissionAmountVariable ?? 0),
                         CommissionAmountFixed = personDetails.Sum(d => d.CommissionAmountFixed ?? 0)
@@ -481,39 +481,44 @@ namespace CalcEngineDefault
                 }
                 else
                 {
-                    // Rebuilds the salesperson's sales over all details, weighting each by its
-                    // date-split percentage, so partial payments count only for the part paid.
-                    // Example: 1,000 split sales paid at 40% adds 400.
-                    var thesalesAmount = Math.Round(personDetails.Sum(d => (d.SalesSplitSalesAmount * d.DateSplitPercentage / 100 ?? 0)), 6);
-                    var thecostAmount = Math.Round(personDetails.Sum(d => (d.SalesSplitCostAmount * d.DateSplitPercentage / 100 ?? 0)), 6);
-                    var thegrossProfitAmount = thesalesAmount - thecostAmount;
-                    // Zero when the weighted sales total zero, for instance when every apply is
-                    // zero, as Invoice.ProfitPercentage does.
-                    var thegrossProfitPercentage = thesalesAmount == 0 ? 0 : Math.Round(thegrossProfitAmount / thesalesAmount * 100, 6);
-                    // The brackets are picked from the person's cumulative amounts, not per
-                    // invoice, because per-invoice selection could let the combined amounts run
-                    // past a bracket's upper limit.
-                    var thecommissionAmount = personDetails.Sum(d => d.DateSplitCommissionBase);
-                    var rateTableSelectorC = CalcUtilities.GetRateTableSelector(thesalesAmount, thegrossProfitAmount, thegrossProfitPercentage);
-                    // This uses the salesperson's own rate table, so any override rate tables on
-                    // the details play no part in the totals.
-                    var commissionBracketsC = CalcUtilities.GetCommissionBrackets(rateTableSelectorC, salesPerson.RateTable);
-                    foreach (var item in commissionBracketsC)
+                    // Details priced on a rate-override rule's table are totalled and priced on
+                    // that table, and the others on the salesperson's own.
+                    foreach (var rateDetails in personDetails.GroupBy(d => d.RateTableSmartRuleId))
                     {
-                        var total = new CalculationTotal
+                        var rateTable = rateDetails.Key == null ? salesPerson.RateTable
+                            : setupData.SmartRules.First(r => r.Id == rateDetails.Key).RateOverrides.First(o => o.SalesPerson.Id == salesPerson.Id).RateTable;
+                        // Rebuilds the salesperson's sales over these details, weighting each by its
+                        // date-split percentage, so partial payments count only for the part paid.
+                        // Example: 1,000 split sales paid at 40% adds 400.
+                        var thesalesAmount = Math.Round(rateDetails.Sum(d => (d.SalesSplitSalesAmount * d.DateSplitPercentage / 100 ?? 0)), 6);
+                        var thecostAmount = Math.Round(rateDetails.Sum(d => (d.SalesSplitCostAmount * d.DateSplitPercentage / 100 ?? 0)), 6);
+                        var thegrossProfitAmount = thesalesAmount - thecostAmount;
+                        // Zero when the weighted sales total zero, for instance when every apply is
+                        // zero, as Invoice.ProfitPercentage does.
+                        var thegrossProfitPercentage = thesalesAmount == 0 ? 0 : Math.Round(thegrossProfitAmount / thesalesAmount * 100, 6);
+                        // The brackets are picked from the person's cumulative amounts, not per
+                        // invoice, because per-invoice selection could let the combined amounts run
+                        // past a bracket's upper limit.
+                        var thecommissionAmount = rateDetails.Sum(d => d.DateSplitCommissionBase);
+                        var rateTableSelectorC = CalcUtilities.GetRateTableSelector(thesalesAmount, thegrossProfitAmount, thegrossProfitPercentage);
+                        var commissionBracketsC = CalcUtilities.GetCommissionBrackets(rateTableSelectorC, rateTable);
+                        foreach (var item in commissionBracketsC)
                         {
-                            SalesPersonExternalId = salesPersonId,
-                            SalesPersonName = salesPerson.Name,
-                            SalesSplitCommissionBase = thecommissionAmount,
-                            SalesPersonRateTableDescription = salesPerson.RateTable.Description,
-                            CommissionBracketFrom = item.From,
-                            CommissionBracketUpTo = item.UpTo,
-                            CommissionBaseInBracket = item.CommissionBaseInBracket,
-                            CommissionRate = item.CommissionRate,
-                            CommissionAmountVariable = Math.Round(item.CommissionBaseInBracket * item.CommissionRate / 100, 2),
-                            CommissionAmountFixed = item.CommissionAmountFixed
-                        };
-                        totals.Add(total);
+                            var total = new CalculationTotal
+                            {
+                                SalesPersonExternalId = salesPersonId,
+                                SalesPersonName = salesPerson.Name,
+                                SalesSplitCommissionBase = thecommissionAmount,
+                                SalesPersonRateTableDescription = rateTable.Description,
+                                CommissionBracketFrom = item.From,
+                                CommissionBracketUpTo = item.UpTo,
+                                CommissionBaseInBracket = item.CommissionBaseInBracket,
+                                CommissionRate = item.CommissionRate,
+                                CommissionAmountVariable = Math.Round(item.CommissionBaseInBracket * item.CommissionRate / 100, 2),
+                                CommissionAmountFixed = item.CommissionAmountFixed
+                            };
+                            totals.Add(total);
+                        }
                     }
                 }
             }

@@ -88,7 +88,9 @@ internal static class CalcUtilities
             Options.CommissionPaidOn == CommissionPaidOnEnum.PaymentApplyDate)
         {
             // This scales a paid gross amount to net. Net 100 and gross 120 give 0.8333, so a 60
-            // payment gives a 50 base; zero gross sales divides by zero.
+            // payment gives a 50 base; zero gross sales give a zero base.
+            if (salesAmountWithTaxes == 0)
+                return 0;
             var taxRatio = salesAmountWithoutTaxes / salesAmountWithTaxes;
 
             return Options.CommissionBase == CommissionBaseEnum.SalesAmount ?
