@@ -142,6 +142,22 @@ public class CalcEngineTests
         Assert.Equal(due, Due(calculation));
     }
 
+    [Theory]
+    [InlineData(SmartFieldDataTypeEnum.Boolean, SmartComparisonEnum.Equal, "true")]
+    [InlineData(SmartFieldDataTypeEnum.Text, SmartComparisonEnum.StartsWith, "WE")]
+    [InlineData(SmartFieldDataTypeEnum.Text, SmartComparisonEnum.Contains, "ES")]
+    public void AConditionOnAMissingValueDoesNotMatch(SmartFieldDataTypeEnum dataType, SmartComparisonEnum comparison, string value)
+    {
+        SetupData setup = TestData.Setup();
+        SmartField field = new SmartField { Id = 1, Code = "AROBLO.VALUE.X", DataType = dataType };
+        setup.SmartFieldsSelections.Add(new SmartFieldSelection { SmartField = field });
+        setup.SmartRules.Add(new SmartRule { Id = 1, Code = "R1", Conditions = [new SmartCondition { Field = field, FieldId = 1, Comparison = comparison, Value1 = value }], SplitOverrides = [new SmartOverrideSplit { SalesPerson = setup.SalesPersons[1], SalesPersonId = 2, SplitPercentage = 100 }] });
+
+        Calculation calculation = TestData.Calculate(setup, TestData.Invoice(setup, "IN1", 3300, 3000, 1800, ("SP1", 100)));
+
+        Assert.Equal("SP1", calculation.Totals.Single().SalesPersonExternalId);
+    }
+
     [Fact]
     public void ZeroProfitSplitInDueDateModeIsPricedBySchedule()
     {

@@ -177,7 +177,7 @@ public class SmartCondition
         if (Field.DataType == SmartFieldDataTypeEnum.Boolean)
         {
             // Document yes/no values may come as "0" or "1" as well as "true" or "false".
-            var compValue = value.Trim();
+            var compValue = value?.Trim();
             bool boolValue;
             switch (compValue)
             {
@@ -222,10 +222,10 @@ public class SmartCondition
             case SmartComparisonEnum.Between:
                 return value.Between(Value1, Value2);
             case SmartComparisonEnum.StartsWith:
-                // StartsWith means Value1 is found at position 0, ignoring case.
-                return value.IndexOf(Value1, StringComparison.InvariantCultureIgnoreCase) == 0;
+                // StartsWith means Value1 is found at position 0, ignoring case; a null value has none.
+                return value?.IndexOf(Value1, StringComparison.InvariantCultureIgnoreCase) == 0;
             case SmartComparisonEnum.Contains:
-                return value.IndexOf(Value1, StringComparison.InvariantCultureIgnoreCase) >= 0;
+                return value?.IndexOf(Value1, StringComparison.InvariantCultureIgnoreCase) >= 0;
             default:
                 throw new ArgumentOutOfRangeException();
         }
