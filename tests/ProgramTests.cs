@@ -162,6 +162,18 @@ public class ProgramTests : IDisposable
     }
 
     [Fact]
+    public void BeforeTheSettingsAScreenSaysThatNoDatabaseIsSet()
+    {
+        MainForm main = Start();
+        File.Delete(Path.Combine(Path.GetDirectoryName(LicenseFile), "Configuration.xml"));
+        Ui.Messages.Clear();
+
+        Open<SmartRulesListForm>(main, "Smart Rules", "SmartRules");
+
+        Assert.Contains("Cannot open the database: no SQL Server database is set in the settings.", Ui.Messages);
+    }
+
+    [Fact]
     public void OptionsAreSaved()
     {
         MainForm main = Start();

@@ -84,10 +84,11 @@ namespace Helpers
 
                 if (SqlServerType == SqlServerTypeEnum.Server)
                 {
-                    sb.DataSource = SqlServer;
-                    sb.InitialCatalog = SqlDatabase;
-                    sb.UserID = SqlUser;
-                    sb.Password = SqlPassword;
+                    // Unset settings are null, which the builder refuses, so they go in as blanks.
+                    sb.DataSource = SqlServer ?? "";
+                    sb.InitialCatalog = SqlDatabase ?? "";
+                    sb.UserID = SqlUser ?? "";
+                    sb.Password = SqlPassword ?? "";
                     sb.TrustServerCertificate = SqlTrustServerCertificate;
                 }
                 else
