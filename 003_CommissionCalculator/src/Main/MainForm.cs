@@ -140,6 +140,8 @@ namespace Main
 			{
 				var frmAbout = new AboutBox();
 				frmAbout.ShowDialog(this);
+
+				frmAbout.Dispose();
 			}
 			catch (Exception ex)
 			{

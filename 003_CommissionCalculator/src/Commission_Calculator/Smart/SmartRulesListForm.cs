@@ -39,8 +39,8 @@ public class SmartRulesListForm : DevExpress.XtraEditors.XtraForm
     {
         try
         {
-            // One context serves the whole form lifetime; add, edit and delete all save through
-            // it, so the binding list stays tracked.
+            // One context serves the whole form lifetime and is disposed with the form; add, edit
+            // and delete all save through it, so the binding list stays tracked.
             _context = Factory.GetDbContext();
             _rules = _context.GetSmartRulesBindingList();
 
@@ -172,6 +172,8 @@ public class SmartRulesListForm : DevExpress.XtraEditors.XtraForm
         {
             components.Dispose();
         }
+        if (disposing)
+            _context?.Dispose();
         base.Dispose(disposing);
     }
 
