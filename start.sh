@@ -5,4 +5,4 @@ set -euo pipefail
 cd "$(dirname "$0")"
 export PATH="$PWD/stubs/explorer:$PATH"
 export MONO_IOMAP=all
-exec mono 003_CommissionCalculator/bin/Debug/net48/Commission_Calculator.exe
+exec mono Commission_Calculator/bin/Debug/net48/Commission_Calculator.exe
