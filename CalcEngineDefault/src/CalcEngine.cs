@@ -490,25 +490,25 @@ namespace CalcEngineDefault
                         // Rebuilds the salesperson's sales over these details, weighting each by its
                         // date-split percentage, so partial payments count only for the part paid.
                         // Example: 1,000 split sales paid at 40% adds 400.
-                        var thesalesAmount = Math.Round(rateDetails.Sum(d => (d.SalesSplitSalesAmount * d.DateSplitPercentage / 100 ?? 0)), 6);
-                        var thecostAmount = Math.Round(rateDetails.Sum(d => (d.SalesSplitCostAmount * d.DateSplitPercentage / 100 ?? 0)), 6);
-                        var thegrossProfitAmount = thesalesAmount - thecostAmount;
+                        var salesAmount = Math.Round(rateDetails.Sum(d => (d.SalesSplitSalesAmount * d.DateSplitPercentage / 100 ?? 0)), 6);
+                        var costAmount = Math.Round(rateDetails.Sum(d => (d.SalesSplitCostAmount * d.DateSplitPercentage / 100 ?? 0)), 6);
+                        var grossProfitAmount = salesAmount - costAmount;
                         // Zero when the weighted sales total zero, for instance when every apply is
                         // zero, as Invoice.ProfitPercentage does.
-                        var thegrossProfitPercentage = thesalesAmount == 0 ? 0 : Math.Round(thegrossProfitAmount / thesalesAmount * 100, 6);
+                        var grossProfitPercentage = salesAmount == 0 ? 0 : Math.Round(grossProfitAmount / salesAmount * 100, 6);
                         // The brackets are picked from the person's cumulative amounts, not per
                         // invoice, because per-invoice selection could let the combined amounts run
                         // past a bracket's upper limit.
-                        var thecommissionAmount = rateDetails.Sum(d => d.DateSplitCommissionBase);
-                        var rateTableSelectorC = CalcUtilities.GetRateTableSelector(thesalesAmount, thegrossProfitAmount, thegrossProfitPercentage);
-                        var commissionBracketsC = CalcUtilities.GetCommissionBrackets(rateTableSelectorC, rateTable);
-                        foreach (var item in commissionBracketsC)
+                        var commissionAmount = rateDetails.Sum(d => d.DateSplitCommissionBase);
+                        var rateTableSelector = CalcUtilities.GetRateTableSelector(salesAmount, grossProfitAmount, grossProfitPercentage);
+                        var commissionBrackets = CalcUtilities.GetCommissionBrackets(rateTableSelector, rateTable);
+                        foreach (var item in commissionBrackets)
                         {
                             var total = new CalculationTotal
                             {
                                 SalesPersonExternalId = salesPersonId,
                                 SalesPersonName = salesPerson.Name,
-                                SalesSplitCommissionBase = thecommissionAmount,
+                                SalesSplitCommissionBase = commissionAmount,
                                 SalesPersonRateTableDescription = rateTable.Description,
                                 CommissionBracketFrom = item.From,
                                 CommissionBracketUpTo = item.UpTo,
