@@ -45,15 +45,15 @@ namespace Commission_Calculator.Setup
 
                 _customers = _context.GetCustomersBindingList();
 
-                var bs = new BindingSource {DataSource = _customers};
+                var customers = new BindingSource {DataSource = _customers};
 
-                dxgCustomers.DataSource = bs;
+                dxgCustomers.DataSource = customers;
 
-                // Because this source is chained to bs through "SalesSplits", the split grid
+                // Because this source is chained to customers through "SalesSplits", the split grid
                 // always shows the customer currently selected in the left grid.
-                var bs2 = new BindingSource {DataSource = bs, DataMember = "SalesSplits"};
+                var salesSplits = new BindingSource {DataSource = customers, DataMember = "SalesSplits"};
 
-                dxgSalesSplit.DataSource = bs2;
+                dxgSalesSplit.DataSource = salesSplits;
 
                 // The lookup stores a salesperson's Id and shows the Name. Its list is loaded
                 // once, when the form opens.

@@ -67,16 +67,16 @@ namespace Commission_Calculator.Setup
 				colPercentage.DisplayFormat.FormatString = _formatPercentage;
 				colAmount.DisplayFormat.FormatString = _formatAmount;
 
-				BindingSource bs1 = new();
-				bs1.DataSource = _context.GetRateTablesBindingList();
-				dxgRateTables.DataSource = bs1;
+				BindingSource rateTables = new();
+				rateTables.DataSource = _context.GetRateTablesBindingList();
+				dxgRateTables.DataSource = rateTables;
 				
 				// Binding the detail list through the master binding source makes the detail grid
 				// follow the selected rate table.
-				BindingSource bs2 = new();
-				bs2.DataSource = bs1;
-				bs2.DataMember = "Details";
-				dxgRateTableDetails.DataSource = bs2;
+				BindingSource rateTableDetails = new();
+				rateTableDetails.DataSource = rateTables;
+				rateTableDetails.DataMember = "Details";
+				dxgRateTableDetails.DataSource = rateTableDetails;
 			}
 			catch (Exception ex)
 			{
@@ -178,9 +178,9 @@ namespace Commission_Calculator.Setup
 				// row's From becomes 1,000.01.
 				if (nextDetail != null)
 				{
-					int sourceIndex2 = sourceList.IndexOf(nextDetail);
-					int handle2 = gridViewRateDetails.GetRowHandle(sourceIndex2);
-					gridViewRateDetails.SetRowCellValue(handle2, "From", upTo + _options.RangeIncrement);
+					int nextIndex = sourceList.IndexOf(nextDetail);
+					int nextHandle = gridViewRateDetails.GetRowHandle(nextIndex);
+					gridViewRateDetails.SetRowCellValue(nextHandle, "From", upTo + _options.RangeIncrement);
 				}
 			}
 			catch (Exception ex)

@@ -39,18 +39,18 @@ namespace Commission_Calculator.Setup
                 _rateTables = _context.RateTables.OrderBy(t => t.Description).ToList();
                 // Each row's RateTableId must match an Id in this list. A value not in the list
                 // raises DataError.
-                var c = (DataGridViewComboBoxColumn)dgv.Columns["RateTable"]!;
-                c.DataSource = _rateTables;
-                c.DisplayMember = "Description";
-                c.ValueMember = "Id";
+                var rateTableColumn = (DataGridViewComboBoxColumn)dgv.Columns["RateTable"]!;
+                rateTableColumn.DataSource = _rateTables;
+                rateTableColumn.DisplayMember = "Description";
+                rateTableColumn.ValueMember = "Id";
 
-                var d = (DataGridViewComboBoxColumn)dgv.Columns["PaymentMethod"]!;
+                var paymentMethodColumn = (DataGridViewComboBoxColumn)dgv.Columns["PaymentMethod"]!;
                 // DisplayMember and ValueMember below must name members of the items this call
                 // returns.
-                d.DataSource = EnumHelper.GetDescriptionsAndValues(
+                paymentMethodColumn.DataSource = EnumHelper.GetDescriptionsAndValues(
                     typeof(PaymentMethodEnum));
-                d.DisplayMember = "Name";
-                d.ValueMember = "Value";
+                paymentMethodColumn.DisplayMember = "Name";
+                paymentMethodColumn.ValueMember = "Value";
                 dgv.ShowLookupNames();
 
                 // Must be set before DataSource, or the grid adds a column for every property of

@@ -101,9 +101,9 @@ public class SmartRulesListForm : DevExpress.XtraEditors.XtraForm
             var viewRowHandle = gridView1.FocusedRowHandle;
             // The focused handle is a view row, not a list index; mapping it gives the position in
             // _rules, and a negative result means no data row is focused.
-            var rowHandle = gridView1.GetDataSourceRowIndex(viewRowHandle);
+            var ruleIndex = gridView1.GetDataSourceRowIndex(viewRowHandle);
 
-            if (rowHandle < 0)
+            if (ruleIndex < 0)
             {
                 Feedback.UIMessage("There is nothing to edit.");
                 return;
@@ -113,7 +113,7 @@ public class SmartRulesListForm : DevExpress.XtraEditors.XtraForm
             {
                 // The dialog edits the tracked entity from _rules directly, so changes show in the
                 // grid before OK or Cancel is chosen.
-                frm.Rule = _rules[rowHandle];
+                frm.Rule = _rules[ruleIndex];
                 if (frm.ShowDialog(this) == DialogResult.OK)
                 {
                     _context.SaveChanges();
@@ -141,9 +141,9 @@ public class SmartRulesListForm : DevExpress.XtraEditors.XtraForm
         try
         {
             var viewRowHandle = gridView1.FocusedRowHandle;
-            var rowHandle = gridView1.GetDataSourceRowIndex(viewRowHandle);
+            var ruleIndex = gridView1.GetDataSourceRowIndex(viewRowHandle);
 
-            if (rowHandle < 0)
+            if (ruleIndex < 0)
             {
                 Feedback.UIMessage("There is nothing to delete.");
                 return;
@@ -154,7 +154,7 @@ public class SmartRulesListForm : DevExpress.XtraEditors.XtraForm
             
             // Removing from the binding list refreshes the grid, and the following SaveChanges
             // applies the removal to the database.
-            _rules.Remove(_rules[rowHandle]);
+            _rules.Remove(_rules[ruleIndex]);
             _context.SaveChanges();
             _context.HandleSmartRuleOrphans();
         }
