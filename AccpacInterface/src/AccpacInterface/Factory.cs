@@ -31,10 +31,10 @@ namespace AccpacInterface
       General.ProvideFeedback("Connecting to Sage 300...", false, TraceEventType.Information);
       // A null ConnectionJson makes this throw; a JSON "null" gives a null object and the next
       // call fails.
-      AccpacLoginInformation LoginInformation = JsonConvert.DeserializeObject<AccpacLoginInformation>(ConnectionJson);
+      AccpacLoginInformation loginInformation = JsonConvert.DeserializeObject<AccpacLoginInformation>(ConnectionJson);
       // Kept only once the login has succeeded, so a refused login is tried again on the next call.
       AccpacConnection accpac = new AccpacConnection();
-      accpac.OpenSessionWithLogin(LoginInformation.User, LoginInformation.Password, LoginInformation.Company, LoginInformation.SessionDate);
+      accpac.OpenSessionWithLogin(loginInformation.User, loginInformation.Password, loginInformation.Company, loginInformation.SessionDate);
       _accpac?.Dispose();
       _accpac = accpac;
       _accpacJson = ConnectionJson;

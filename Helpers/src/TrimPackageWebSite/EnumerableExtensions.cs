@@ -20,7 +20,7 @@ public static class EnumerableExtensions
         foreach (T item in list) 
         {
             // A null ret means no item yet, so no leading delimiter.
-            if((ret) != (null)) ret += Delimiter;
+            if (ret != null) ret += Delimiter;
 
                 ret += Prefix+item.ToString()+Suffix;
         }

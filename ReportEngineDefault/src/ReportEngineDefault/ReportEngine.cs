@@ -46,7 +46,7 @@ namespace ReportEngineDefault
                 wb.Worksheets.ActiveWorksheet = wb.Worksheets.First();
                 wb.Worksheets.First().SelectedCell = wb.Worksheets.First().Rows[0][0];
 
-                General.ProvideFeedback($"Saving the file...");
+                General.ProvideFeedback("Saving the file...");
                 await wb.SaveDocumentAsync(outputFileOrFolder);
             }
         }
@@ -60,8 +60,8 @@ namespace ReportEngineDefault
                 // Upper-casing and stripping punctuation and whitespace keeps names within
                 // sheet-name rules; 31 characters is the sheet-name limit. Two ids that differ
                 // only by case or stripped characters give the same name.
-                string workSheetName = ($"{salesPersonExternalId.ToUpper()}")
-                    .Cleanup(",./<>?;:'\"[]{}`~!@#$%^&*()_+-=\\|\f\n\r\t ", "")
+                string workSheetName = salesPersonExternalId.ToUpper()
+                    .Cleanup(StringExtensions.SpecialCharactersAndSpace, "")
                     .Left(31);
                 wb.PopulateListData(workSheetName, data);
             }

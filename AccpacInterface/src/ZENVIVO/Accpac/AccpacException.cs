@@ -9,7 +9,7 @@ namespace ZENVIVO.Accpac
 
 {
 	/// <summary>
-	/// Provide Struct Accpac Exception
+	/// An exception that carries the Accpac session errors with the original exception
 	/// </summary>
 	class AccpacException : Exception
 	{
