@@ -29,7 +29,7 @@ public static class SmartRuleExtensions
     /// </summary>
     public static SmartRuleMatchingModel Evaluate(this List<SmartRule> rules, List<SmartField> selectedFields, List<string> values, bool stopAfterFirstMatch)
     {
-        var r = new SmartRuleMatchingModel();
+        var matching = new SmartRuleMatchingModel();
         foreach (var rule in rules.OrderBy(r => r.EvaluationOrder))
         {
             var match = rule.Evaluate(selectedFields, values);
@@ -38,9 +38,9 @@ public static class SmartRuleExtensions
                 // A match with no overrides of a kind leaves the earlier choice for that kind in
                 // place.
                 if (rule.SplitOverrides.Any())
-                    r.SmartRuleForSalesSplit = rule;
+                    matching.SmartRuleForSalesSplit = rule;
                 if (rule.RateOverrides.Any())
-                    r.SmartRuleForRatesOverride = rule;
+                    matching.SmartRuleForRatesOverride = rule;
                 // Stops even when the matching rule has no overrides.
                 if (stopAfterFirstMatch)
                 {
@@ -49,7 +49,7 @@ public static class SmartRuleExtensions
             }
         }
 
-        return r;
+        return matching;
     }
 
     /// <summary>
@@ -74,13 +74,13 @@ public static class SmartRuleExtensions
     /// </summary>
     private static List<SmartFieldValue> GetSmartFieldValues(this List<SmartField> fields, List<string> values)
     {
-        List<SmartFieldValue> r = new List<SmartFieldValue>();
+        List<SmartFieldValue> fieldValues = new List<SmartFieldValue>();
         for (var i = 0; i < fields.Count; i++)
         {
-            r.Add(new SmartFieldValue { SmartField = fields[i], Value = values[i] });
+            fieldValues.Add(new SmartFieldValue { SmartField = fields[i], Value = values[i] });
         }
 
-        return r;
+        return fieldValues;
     }
 }
 

@@ -27,21 +27,21 @@ namespace Commission_Calculator.Setup
 
                 _customers = _context.GetCustomersBindingList();
 
-                var bindingSourceBaseQuery = new BindingSource();
-                bindingSourceBaseQuery.DataSource = _customers;
+                var customers = new BindingSource();
+                customers.DataSource = _customers;
 
                 // Only the designer columns are shown, each bound by its DataPropertyName.
                 dgvCustomers.AutoGenerateColumns = false;
-                dgvCustomers.DataSource = bindingSourceBaseQuery;
+                dgvCustomers.DataSource = customers;
 
                 // Binding to the customers BindingSource, not the list, makes this grid follow the
                 // current customer row and show only that customer's splits.
-                var secondBindingSource = new BindingSource();
-                secondBindingSource.DataSource = bindingSourceBaseQuery;
-                secondBindingSource.DataMember = "SalesSplits";
+                var salesSplits = new BindingSource();
+                salesSplits.DataSource = customers;
+                salesSplits.DataMember = "SalesSplits";
 
                 dgvSalesSplit.AutoGenerateColumns = false;
-                dgvSalesSplit.DataSource = secondBindingSource;
+                dgvSalesSplit.DataSource = salesSplits;
 
                 // Sales person dropdown
                 var salesPersonColumn = (DataGridViewComboBoxColumn)dgvSalesSplit.Columns["SalesPerson"];
@@ -76,24 +76,24 @@ namespace Commission_Calculator.Setup
             try
             {
                 //// Validate that the split percentages equal 100 per customer
-                var v100 = _customers.Where(c => c.SalesSplits.Count > 0).Where(c => c.SalesSplits.Sum(sp => sp.SplitPercentage) != 100);
+                var badCustomers = _customers.Where(c => c.SalesSplits.Count > 0).Where(c => c.SalesSplits.Sum(sp => sp.SplitPercentage) != 100);
                 // Customers with no splits are skipped, so leaving a customer unassigned is
                 // allowed. The sum must equal exactly 100: 60 + 40 passes, but three splits of
                 // 33.333333 total 99.999999 and are blocked.
-                if (v100.Any())
+                if (badCustomers.Any())
                 {
-                    Feedback.UIMessage("The following customers have salespersons assigned to them, but the sales split does not add up to 100%: " + v100.Select(c => c.ExternalId + "-" + c.Name).ToString(", ", "'", "'"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, false, TraceEventType.Information);
+                    Feedback.UIMessage("The following customers have salespersons assigned to them, but the sales split does not add up to 100%: " + badCustomers.Select(c => c.ExternalId + "-" + c.Name).ToString(", ", "'", "'"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, false, TraceEventType.Information);
                     return;
                 }
 
                 //// Validate that sales persons are not duplicated within a customer
-                var vdupe = _customers.Where(c => !(c.SalesSplits.Select(sp => sp.SalesPersonId).Count() ==
+                var repeatingCustomers = _customers.Where(c => !(c.SalesSplits.Select(sp => sp.SalesPersonId).Count() ==
                     c.SalesSplits.Select(sp => sp.SalesPersonId).Distinct().Count()));
                 // A repeated salesperson makes the count exceed the distinct count, e.g. ids 3, 3,
                 // 5 give 3 against 2. An empty list passes.
-                if (vdupe.Any())
+                if (repeatingCustomers.Any())
                 {
-                    Feedback.UIMessage("The following customers have the same sales person assigned multiple times: " + vdupe.Select(c => c.ExternalId + "-" + c.Name).ToString(", ", "'", "'"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, false, TraceEventType.Information);
+                    Feedback.UIMessage("The following customers have the same sales person assigned multiple times: " + repeatingCustomers.Select(c => c.ExternalId + "-" + c.Name).ToString(", ", "'", "'"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, false, TraceEventType.Information);
                     return;
                 }
 
